@@ -1,0 +1,6 @@
+namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Calculation
+{
+    public interface ICalculationService
+    {
+    }
+}
