@@ -8,6 +8,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Models
         Unknown,
         Ok,
         Attention,
-        Error
+        Error,
+        UpdateOncePerHour
     }
 }

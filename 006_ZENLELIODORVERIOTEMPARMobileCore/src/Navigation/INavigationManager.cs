@@ -17,6 +17,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation
         
         Task NavigateToAsync<T>(object parameter) where T : ViewModel;
 
+        Task NavigateToAsyncModal<T>() where T : ViewModel;
+
         Task NavigateToAsyncModal<T>(object parameter) where T : ViewModel;
 
         Task PopAsync();

@@ -68,6 +68,12 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation
         }
 
         /// <inheritdoc />
+        public Task NavigateToAsyncModal<T>() where T : ViewModel
+        {
+            return InternalNavigateToAsync<T>(modal: true, parameter: null);
+        }
+
+        /// <inheritdoc />
         public Task NavigateToAsyncModal<T>(object parameter) where T : ViewModel
         {
             return InternalNavigateToAsync<T>(modal: true, parameter: parameter);
@@ -144,7 +150,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation
             if (viewModel != null && 
                 page is IViewModelHost<T> viewModelHost)
             {
-                viewModelHost.SetViewModel(viewModel, callInit: true);
+                viewModelHost.SetViewModel(viewModel, withOwnership: true);
                 if (modal)
                 {
                     Page mainPage = Application.Current.MainPage;

@@ -5,7 +5,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 	using System.Diagnostics;
 	using System.Linq;
 	using System.Threading.Tasks;
-	using Common.Extensions;
+	using Core.Common.Extensions;
     using Core.Service.Configuration;
     using Core.Service.RoomService;
 	using Core.Service.SensorService;

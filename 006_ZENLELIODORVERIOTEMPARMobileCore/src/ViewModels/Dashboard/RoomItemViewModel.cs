@@ -483,7 +483,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
             if (this._offlineSubscription == null)
             {
                 // Each timer emission reruns Update without new data, so readings that have aged
-                // past DataMaxAge drop out and the status can fall to NoData. Errors from the
+                // past DataMaxAge drop out and the status can fall to Unknown. Errors from the
                 // timer are ignored so they do not end the app.
                 this._offlineSubscription = this._dataInvalidationTimer.ObserveOn(Scheduler.Default).Subscribe(x =>
                 {
@@ -676,7 +676,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                 validTemperatures.Add(sensor.Values.Temperature + sensor.TemperatureCalibration);
             }
 
-            // With no fresh readings the average is null, which sets the status to NoData below.
+            // With no fresh readings the average is null, which sets the status to Unknown below.
             TemperatureAvg = validTemperatures.Any() ? validTemperatures.Select(x => x).Average() : (double?)null;
 
             // -- calculate gradient max
@@ -749,7 +749,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 
             if (this._temperatureAvg == null)
             {
-                this.Status = RoomStatus.NoData;
+                this.Status = RoomStatus.Unknown;
             }
             else
             {
@@ -762,9 +762,9 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                     (TemperatureVelocityPerHourAvg == null || TemperatureVelocityPerHourAvg <= TemperatureVelocityBoundaryPerHourMax) &&
                     (TemperatureVelocityPerDayAvg == null || TemperatureVelocityPerDayAvg <= _temperatureVelocityBoundaryPerDayMax))
                 {
-                    // Success needs the average inside both temperature limits and every known
+                    // Ok needs the average inside both temperature limits and every known
                     // rate at or below its limit.
-                    Status = RoomStatus.Success;
+                    Status = RoomStatus.Ok;
                 }
                 else
                 {

@@ -181,7 +181,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 
                 // Both branches return the Celsius symbol, so Fahrenheit currently shows the same
                 // unit as Celsius.
-                if (TemperatureUnit == TemperatureUnit.Celcius)
+                if (TemperatureUnit == TemperatureUnit.Celsius)
                 {
                     temperatureString = LocUnitCelsiusSymbol;
                 }
@@ -204,15 +204,15 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                 RaisePropertyChanged(nameof(CurrentTemperatureDisplay));
 
                 // Status is recomputed on every temperature set. The range is inclusive at both
-                // ends, so a value exactly on a limit stays Normal. Humidity does not affect
+                // ends, so a value exactly on a limit stays Ok. Humidity does not affect
                 // Status.
                 if( (_roomModel.TemperatureLimitMin <= _currentTemperature) && (_currentTemperature <= _roomModel.TemperatureLimitMax))
                 {
-                    Status = RoomStatus.Normal;
+                    Status = RoomStatus.Ok;
                 }
                 else
                 {
-                    Status = RoomStatus.Warning;
+                    Status = RoomStatus.Attention;
                 }
             }
         }

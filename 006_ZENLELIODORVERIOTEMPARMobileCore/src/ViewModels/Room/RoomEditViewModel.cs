@@ -5,7 +5,7 @@ using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Models;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Configuration;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.RoomService;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Extensions;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Services.Navigation;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Common;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Localization.Resx;
 using ViewModelBase=ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.ViewModel;
@@ -45,7 +45,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room
 
             // Celsius first, before the pickers exist; the unit setter skips the pickers while
             // they are null.
-            TemperatureUnit            = TemperatureUnit.DegreeCelsius;
+            TemperatureUnit            = TemperatureUnit.Celsius;
             TemperatureGradientLimit   = TemperatureGradientLimitDefault;
             TemperatureVelocityPerHourLimit = TemperatureVelocityPerHourLimitDefault;
             TemperatureVelocityPerDayLimit  = TemperatureVelocityPerDayLimitDefault;
@@ -113,7 +113,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room
         /// <summary>
         /// A new list on every read; these are the only two units offered.
         /// </summary>
-        public List<TemperatureUnit> TemperatureUnits => new List<TemperatureUnit>() { TemperatureUnit.DegreeCelsius, TemperatureUnit.Fahrenheit };
+        public List<TemperatureUnit> TemperatureUnits => new List<TemperatureUnit>() { TemperatureUnit.Celsius, TemperatureUnit.Fahrenheit };
         public TemperatureUnit       TemperatureUnit
         {
             get => _temperatureUnit;

@@ -37,7 +37,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room
             List<InfoItemViewModel> items = new List<InfoItemViewModel>()
             {
                 new InfoItemViewModel(LocRoomDescriptionLabel, RoomDescription),
-                new InfoItemViewModel(LocRoomTemperatureUnitLabel, TemperatureUnit == TemperatureUnit.DegreeCelsius ? LocUnitCelsiusLabel : LocUnitFahrenheitLabel),
+                new InfoItemViewModel(LocRoomTemperatureUnitLabel, TemperatureUnit == TemperatureUnit.Celsius ? LocUnitCelsiusLabel : LocUnitFahrenheitLabel),
                 new InfoItemViewModel(LocTemperatureLabel, $"{TemperatureLimitMinPicker.SelectedItem.ValueWithUnit} - {TemperatureLimitMaxPicker.SelectedItem.ValueWithUnit}"),
                 new InfoItemViewModel(LocHumidityLabel, $"{HumidityLimitMinPicker.SelectedItem.Item2} - {HumidityLimitMaxPicker.SelectedItem.Item2}"),
                 new InfoItemViewModel(LocUnitTemperatureGradientLabel, $"{TemperatureGradientLimitDisplay ?? ""}"),

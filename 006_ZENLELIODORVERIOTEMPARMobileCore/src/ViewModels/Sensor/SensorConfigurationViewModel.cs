@@ -8,7 +8,7 @@ using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Models;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Configuration;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.RoomService;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.SensorService;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Services.Navigation;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor
 {

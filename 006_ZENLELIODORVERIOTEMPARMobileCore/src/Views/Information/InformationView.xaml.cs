@@ -1,5 +1,6 @@
 using FFImageLoading.Forms;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Controls;

@@ -5,7 +5,6 @@ using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Login;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Login
 {
-    [XamlFilePath("Views/Login/LoginView.xaml")]
     public partial class LoginView : ViewModelContentPage<LoginViewModel>
     {
         /// <summary>

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Controls;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Services;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Sensor

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Navigation;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Setup
 {

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Sensor;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Service.ViewNavigation;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Setup
 {

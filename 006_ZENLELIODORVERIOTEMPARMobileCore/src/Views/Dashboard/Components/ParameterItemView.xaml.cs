@@ -21,7 +21,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Dashboard.Components
             typeof(ParameterItemView));
         public static readonly BindableProperty IconProperty = BindableProperty.Create(
             nameof(Icon),
-            typeof(ImageSource),
+            typeof(string),
             typeof(ParameterItemView),
             propertyChanged: IconPropertyChanged);
         public static readonly BindableProperty ValueProperty = BindableProperty.Create(
@@ -57,7 +57,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Dashboard.Components
             propertyChanged: ValueBoundaryPropertyChanged);
         
         public static readonly BindableProperty ValueBoundaryMaxProperty = BindableProperty.Create(
-            nameof(ValueBoundaryMaxProperty),
+            nameof(ValueBoundaryMax),
             typeof(double?),
             typeof(ParameterItemView),
             null,
@@ -71,7 +71,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Dashboard.Components
 
         private static void IconPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((ParameterItemView)bindable)._svgIcon.Source = newValue as ImageSource;
+            ((ParameterItemView)bindable)._svgIcon.Source = newValue as string;
         }
 
         private static void ValuePropertyChanged(BindableObject bindable, object oldValue, object newValue)

@@ -1,0 +1,14 @@
+// Stand-in for Microsoft.AppCenter.Crashes (a crash reporting service, not served here): reports
+// go nowhere.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.AppCenter.Crashes
+{
+    public static class Crashes
+    {
+        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
+        {
+        }
+    }
+}
