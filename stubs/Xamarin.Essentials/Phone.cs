@@ -62,6 +62,12 @@ namespace Xamarin.Essentials
         /// <summary>What the user answers when a permission is requested.</summary>
         public static bool UserAllows { get; set; } = true;
 
+        internal static void Clear()
+        {
+            Statuses.Clear();
+            UserAllows = true;
+        }
+
         public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission
         {
             return Task.FromResult(Statuses.TryGetValue(typeof(TPermission), out var status) ? status : PermissionStatus.Unknown);
@@ -90,6 +96,16 @@ namespace Xamarin.Essentials
         }
     }
 
+    /// <summary>The app's data on the phone: wiping it is a fresh install.</summary>
+    public static class AppData
+    {
+        public static void Clear()
+        {
+            Permissions.Clear();
+            Preferences.Clear();
+        }
+    }
+
     public static class Preferences
     {
         private static readonly ConcurrentDictionary<string, bool> Values = new ConcurrentDictionary<string, bool>();
@@ -97,6 +113,8 @@ namespace Xamarin.Essentials
         public static bool Get(string key, bool defaultValue) => Values.TryGetValue(key, out var value) ? value : defaultValue;
 
         public static void Set(string key, bool value) => Values[key] = value;
+
+        internal static void Clear() => Values.Clear();
     }
 
     public static class FileSystem

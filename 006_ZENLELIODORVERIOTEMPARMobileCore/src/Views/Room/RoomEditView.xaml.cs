@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Controls;
@@ -192,7 +193,14 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Room
                 return (T)value;
             }
 
-            return (T)Application.Current.Resources[key];
+            // TryGetValue also searches the nested merged dictionaries of the app's styles, which
+            // the indexer does not.
+            if (Application.Current.Resources.TryGetValue(key, out var applicationValue))
+            {
+                return (T)applicationValue;
+            }
+
+            throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
         }
 
         #endregion

@@ -1,0 +1,52 @@
+using System;
+using System.Threading;
+using Acr.UserDialogs;
+using PlatformStandIn;
+
+namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
+{
+    /// <summary>
+    /// Runs the app as a phone would and writes its screens to standard output. The lines read from
+    /// standard input are the user's touches: "tap TEXT", "type FIELD=TEXT", "answer BUTTON" (the
+    /// answer to the next dialog), "back", "screen" and "quit".
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            Phone.Start();
+            Phone.MainLoop.Post(_ => Startup.Start(), null);
+            new Thread(ReadTouches) { IsBackground = true }.Start();
+            Phone.Run();
+        }
+
+        private static void ReadTouches()
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var words = line.Trim().Split(' ', 2);
+                var argument = words.Length > 1 ? words[1] : string.Empty;
+                Phone.MainLoop.Post(async _ =>
+                {
+                    try
+                    {
+                        switch (words[0])
+                        {
+                            case "tap": Phone.Tap(argument); break;
+                            case "type": Phone.Type(argument.Split('=')[0], argument.Substring(argument.IndexOf('=') + 1)); break;
+                            case "answer": DialogAnswers.Enqueue(argument); break;
+                            case "back": await Phone.BackAsync(); break;
+                            case "screen": Console.WriteLine(Phone.ScreenText()); break;
+                            case "quit": Phone.MainLoop.Quit(); break;
+                        }
+                    }
+                    catch (InvalidOperationException e)
+                    {
+                        Console.WriteLine($"[touch] {e.Message}");
+                    }
+                }, null);
+            }
+        }
+    }
+}

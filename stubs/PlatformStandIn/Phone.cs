@@ -1,0 +1,290 @@
+// Stand-in for the phone platform that runs the app (what Xamarin.Forms' Android renderers do, and
+// no more): it installs the platform services, runs the main thread, sends Appearing and
+// Disappearing as pages are set, pushed and popped (normal and modal), answers alerts and action
+// sheets through the dialog queue of the Acr.UserDialogs stand-in, and writes each page that
+// appears to standard output. Tap, Type and Back are the user's touches.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace PlatformStandIn
+{
+    public static class Phone
+    {
+        private static readonly object Subscriber = new object();
+        private static readonly ConditionalWeakTable<Element, object> Hooked = new ConditionalWeakTable<Element, object>();
+
+        public static MainLoop MainLoop { get; private set; }
+
+        /// <summary>
+        /// Installs the platform with a new main loop and the app's settings wiped, as on a fresh
+        /// install. Call it before the Application is created.
+        /// </summary>
+        public static void Start()
+        {
+            MainLoop?.Quit();
+            MainLoop = new MainLoop();
+            Device.PlatformServices = new PlatformServices(MainLoop);
+            Device.Info = new PhoneDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
+            Xamarin.Essentials.AppData.Clear();
+
+            // The app's documents folder, which the phone gives every app.
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
+            DialogAnswers.Clear();
+
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName);
+            MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, alert) =>
+            {
+                Console.WriteLine($"[alert] {alert.Title} {alert.Message} [{alert.Accept}] [{alert.Cancel}]".Replace(" []", string.Empty).Replace("  ", " "));
+                var accepted = alert.Accept != null && DialogAnswers.Next() == alert.Accept;
+                Console.WriteLine($"[tap] {(accepted ? alert.Accept : alert.Cancel)}");
+                alert.SetResult(accepted);
+            });
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName);
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName, (page, sheet) =>
+            {
+                var choices = new[] { sheet.Destruction }.Concat(sheet.Buttons ?? Enumerable.Empty<string>()).Where(x => x != null).ToList();
+                Console.WriteLine($"[action sheet] {sheet.Title} [{string.Join("] [", choices.Append(sheet.Cancel))}]");
+                var answer = DialogAnswers.Next();
+                answer = choices.Contains(answer) ? answer : sheet.Cancel;
+                Console.WriteLine($"[tap] {answer}");
+                sheet.SetResult(answer);
+            });
+        }
+
+        /// <summary>Runs the main loop on the calling thread until the app quits.</summary>
+        public static void Run() => MainLoop.Run();
+
+        /// <summary>Runs the main loop on a thread of its own.</summary>
+        public static void RunInBackground()
+        {
+            var started = new ManualResetEventSlim();
+            new Thread(() =>
+            {
+                MainLoop.Post(_ => started.Set(), null);
+                MainLoop.Run();
+            }) { IsBackground = true, Name = "main" }.Start();
+            started.Wait();
+        }
+
+        /// <summary>Runs the work on the main thread, as an event of the phone would.</summary>
+        public static Task<T> InvokeAsync<T>(Func<Task<T>> work)
+        {
+            var result = new TaskCompletionSource<T>();
+            MainLoop.Post(async _ =>
+            {
+                try
+                {
+                    result.SetResult(await work());
+                }
+                catch (Exception e)
+                {
+                    result.SetException(e);
+                }
+            }, null);
+            return result.Task;
+        }
+
+        public static Task InvokeAsync(Action work) => InvokeAsync(() =>
+        {
+            work();
+            return Task.FromResult(true);
+        });
+
+        /// <summary>
+        /// Shows the app on the screen: from now on pages appear and disappear as they are set,
+        /// pushed and popped.
+        /// </summary>
+        public static void Show(Application app)
+        {
+            app.PropertyChanging += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                {
+                    app.MainPage?.SendDisappearing();
+                }
+            };
+            app.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                {
+                    Appear(app.MainPage);
+                }
+            };
+            app.ModalPushing += (sender, e) => Screen.TopPage?.SendDisappearing();
+            app.ModalPushed += (sender, e) => Appear(e.Modal);
+            app.ModalPopped += (sender, e) =>
+            {
+                e.Modal.SendDisappearing();
+                Appear(Screen.TopPage);
+            };
+            Appear(app.MainPage);
+        }
+
+        /// <summary>What the screen shows now.</summary>
+        public static string ScreenText() => Screen.Describe(Screen.TopPage);
+
+        /// <summary>
+        /// Taps the menu item, button, radio button or tappable text that shows the text; a tap
+        /// on a list row that has no gesture of its own selects the row.
+        /// </summary>
+        public static void Tap(string text)
+        {
+            var page = Screen.TopPage;
+            var menuItem = page.ToolbarItems.FirstOrDefault(x => x.Text == text);
+            if (menuItem != null)
+            {
+                ((IMenuItemController)menuItem).Activate();
+                return;
+            }
+
+            var element = Screen.Elements(page).FirstOrDefault(x => Shows(x, text))
+                ?? throw new InvalidOperationException($"Nothing on the screen shows \"{text}\".");
+            switch (element)
+            {
+                case Button button:
+                    ((IButtonController)button).SendClicked();
+                    return;
+                case RadioButton radioButton:
+                    radioButton.IsChecked = true;
+                    return;
+            }
+
+            for (var current = element; current != null; current = current.Parent)
+            {
+                if (current is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                {
+                    tap.SendTapped(view);
+                    return;
+                }
+
+                if (current.Parent is ListView listView && current is Cell cell)
+                {
+                    listView.NotifyRowTapped(((ITemplatedItemsView<Cell>)listView).TemplatedItems.IndexOf(cell), cell);
+                    return;
+                }
+
+                if (current is View cellView && cellView.Parent is ViewCell viewCell && viewCell.Parent is ListView rowList)
+                {
+                    rowList.NotifyRowTapped(((ITemplatedItemsView<Cell>)rowList).TemplatedItems.IndexOf(viewCell), viewCell);
+                    return;
+                }
+            }
+
+            throw new InvalidOperationException($"\"{text}\" is not tappable.");
+        }
+
+        /// <summary>Types the text into the entry that shows the field's text or placeholder.</summary>
+        public static void Type(string field, string text)
+        {
+            var entry = Screen.Elements(Screen.TopPage).OfType<Entry>().FirstOrDefault(x => x.Text == field || x.Placeholder == field)
+                ?? throw new InvalidOperationException($"No entry shows \"{field}\".");
+            entry.Text = text;
+        }
+
+        /// <summary>The back key: closes the top modal page, else goes back one page.</summary>
+        public static async Task BackAsync()
+        {
+            var mainPage = Application.Current.MainPage;
+            if (mainPage.Navigation.ModalStack.Any())
+            {
+                await mainPage.Navigation.PopModalAsync();
+            }
+            else if (mainPage is NavigationPage navigationPage && navigationPage.StackDepth > 1)
+            {
+                await navigationPage.PopAsync();
+            }
+        }
+
+        private static bool Shows(Element element, string text)
+        {
+            switch (element)
+            {
+                case Button button:
+                    return button.Text == text;
+                case RadioButton radioButton:
+                    return radioButton.Content as string == text;
+                case Label label:
+                    return (label.FormattedText?.ToString() ?? label.Text) == text;
+                default:
+                    return false;
+            }
+        }
+
+        private static void Appear(Page page)
+        {
+            if (page == null)
+            {
+                return;
+            }
+
+            if (page is NavigationPage navigationPage && Hook(navigationPage))
+            {
+                navigationPage.Pushed += (sender, e) =>
+                {
+                    var stack = navigationPage.Navigation.NavigationStack;
+                    stack[stack.Count - 2].SendDisappearing();
+                    Appear(e.Page);
+                };
+                navigationPage.Popped += (sender, e) =>
+                {
+                    e.Page.SendDisappearing();
+                    Appear(navigationPage.CurrentPage);
+                };
+            }
+
+            page.SendAppearing();
+            var shown = page is NavigationPage container ? container.CurrentPage : page;
+            foreach (var carousel in Screen.Elements(shown).OfType<CarouselView>().Where(Hook))
+            {
+                carousel.CurrentItemChanged += (sender, e) => ShowCarouselItem(carousel, e.PreviousItem, e.CurrentItem);
+            }
+
+            Console.WriteLine(Screen.Describe(page));
+        }
+
+        /// <summary>
+        /// As the carousel scrolls to the new item, both views are visible while the position
+        /// changes; then the new item's view is the one shown.
+        /// </summary>
+        private static void ShowCarouselItem(CarouselView carousel, object previousItem, object currentItem)
+        {
+            var visibleViews = new[] { previousItem, currentItem }
+                .Select(item => Screen.CarouselItemView(carousel, item))
+                .Where(view => view != null)
+                .ToList();
+            carousel.VisibleViews.Clear();
+            visibleViews.ForEach(carousel.VisibleViews.Add);
+            var items = carousel.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            carousel.Position = Math.Max(0, items.IndexOf(currentItem));
+            carousel.VisibleViews.Clear();
+            if (visibleViews.Any())
+            {
+                carousel.VisibleViews.Add(visibleViews.Last());
+            }
+
+            Console.WriteLine(Screen.Describe(Screen.TopPage));
+        }
+
+        /// <summary>True the first time for an element, so handlers are attached once.</summary>
+        private static bool Hook(Element element)
+        {
+            if (Hooked.TryGetValue(element, out _))
+            {
+                return false;
+            }
+
+            Hooked.Add(element, null);
+            return true;
+        }
+    }
+}
