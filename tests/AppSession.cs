@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Acr.UserDialogs;
 using CommonServiceLocator;
 using PlatformStandIn;
 using Xunit;
@@ -60,6 +61,34 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
         }
 
         public Task StartAsync() => Phone.InvokeAsync(() => { Startup.Start(); });
+
+        /// <summary>Closes the app and launches it again on the same data.</summary>
+        public Task RestartAsync()
+        {
+            Phone.MainLoop.Quit();
+            Phone.Start();
+            Phone.RunInBackground();
+            return StartAsync();
+        }
+
+        /// <summary>The view model of the page on the screen.</summary>
+        public Task<T> ViewModelAsync<T>() => Phone.InvokeAsync(() => Task.FromResult((T)Screen.TopPage.BindingContext));
+
+        public Task TapAsync(string text) => Phone.InvokeAsync(() => Phone.Tap(text));
+
+        /// <summary>Runs a command of the screen's view model as a tap on its control does.</summary>
+        public Task ExecuteAsync(System.Windows.Input.ICommand command) => Phone.InvokeAsync(() => command.Execute(null));
+
+        /// <summary>Waits until the output holds the text.</summary>
+        public async Task WaitForOutputAsync(string text)
+        {
+            var end = DateTime.Now.AddSeconds(20);
+            while (!Output.Contains(text))
+            {
+                Assert.True(DateTime.Now < end, $"The output did not show {text}:\n{Output}");
+                await Task.Delay(100);
+            }
+        }
 
         public T Get<T>() => ServiceLocator.Current.GetInstance<T>();
 

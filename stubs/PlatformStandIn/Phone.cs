@@ -242,8 +242,10 @@ namespace PlatformStandIn
                 };
             }
 
-            page.SendAppearing();
             var shown = page is NavigationPage container ? container.CurrentPage : page;
+            EnablePlatform(page);
+            EnablePlatform(shown);
+            page.SendAppearing();
             foreach (var carousel in Screen.Elements(shown).OfType<CarouselView>().Where(Hook))
             {
                 carousel.CurrentItemChanged += (sender, e) => ShowCarouselItem(carousel, e.PreviousItem, e.CurrentItem);
@@ -273,6 +275,18 @@ namespace PlatformStandIn
             }
 
             Console.WriteLine(Screen.Describe(Screen.TopPage));
+        }
+
+        /// <summary>
+        /// A renderer marks the page it shows as platform-enabled; until then the page keeps its
+        /// alerts and action sheets pending.
+        /// </summary>
+        private static void EnablePlatform(Page page)
+        {
+            if (page != null)
+            {
+                page.IsPlatformEnabled = true;
+            }
         }
 
         /// <summary>True the first time for an element, so handlers are attached once.</summary>

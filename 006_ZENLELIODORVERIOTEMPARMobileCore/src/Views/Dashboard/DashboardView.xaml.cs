@@ -84,6 +84,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Dashboard
                     ToolbarItems.Add(toolbarItemTips);
                     ToolbarItems.Add(toolbarItemSensorHelp);
                     ToolbarItems.Add(toolbarItemLogout);
+                    ToolbarItems.Add(toolbarItemExportData);
                 }
             }
         }
