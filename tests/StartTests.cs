@@ -62,7 +62,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
                 setup.InitializeAsync(SetupViewModel.Args.CreateInstance(SetupViewModel.SetupMode.Room));
                 var setupPage = new SetupPage { BindingContext = setup };
                 var carousel = Screen.Elements(setupPage).OfType<CarouselView>().Single();
-                views.AddRange(setup.Pages.Select(step => Screen.CarouselItemView(carousel, step)));
+                views.AddRange(setup.Pages.Select(step => Screen.ItemView(carousel, step)));
                 return Task.FromResult(views);
             });
 

@@ -135,7 +135,7 @@ namespace PlatformStandIn
 
         /// <summary>
         /// Taps the menu item, button, radio button or tappable text that shows the text; a tap
-        /// on a list row that has no gesture of its own selects the row.
+        /// on a list row or collection item that has no gesture of its own selects it.
         /// </summary>
         public static void Tap(string text)
         {
@@ -167,6 +167,12 @@ namespace PlatformStandIn
                     return;
                 }
 
+                if (current is View itemView && itemView.Parent is SelectableItemsView collection)
+                {
+                    Select(collection, itemView.BindingContext);
+                    return;
+                }
+
                 if (current.Parent is ListView listView && current is Cell cell)
                 {
                     listView.NotifyRowTapped(((ITemplatedItemsView<Cell>)listView).TemplatedItems.IndexOf(cell), cell);
@@ -181,6 +187,22 @@ namespace PlatformStandIn
             }
 
             throw new InvalidOperationException($"\"{text}\" is not tappable.");
+        }
+
+        /// <summary>A tap on an item selects it, or with multiple selection toggles it.</summary>
+        private static void Select(SelectableItemsView collection, object item)
+        {
+            if (collection.SelectionMode == SelectionMode.Multiple)
+            {
+                if (!collection.SelectedItems.Remove(item))
+                {
+                    collection.SelectedItems.Add(item);
+                }
+            }
+            else if (collection.SelectionMode == SelectionMode.Single)
+            {
+                collection.SelectedItem = item;
+            }
         }
 
         /// <summary>Types the text into the entry that shows the field's text or placeholder.</summary>
@@ -261,7 +283,7 @@ namespace PlatformStandIn
         private static void ShowCarouselItem(CarouselView carousel, object previousItem, object currentItem)
         {
             var visibleViews = new[] { previousItem, currentItem }
-                .Select(item => Screen.CarouselItemView(carousel, item))
+                .Select(item => Screen.ItemView(carousel, item))
                 .Where(view => view != null)
                 .ToList();
             carousel.VisibleViews.Clear();

@@ -1,6 +1,7 @@
 // Part of the phone platform stand-in: what the phone's screen shows, as text. A page is written
 // with its type and title, the title view, the menu, and the texts of its visible labels,
-// buttons and entries; list rows and the current carousel item are realized as a renderer would.
+// buttons and entries; list rows, collection items and the current carousel item are realized as
+// a renderer would.
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -12,8 +13,8 @@ namespace PlatformStandIn
 {
     public static class Screen
     {
-        private static readonly ConditionalWeakTable<CarouselView, Dictionary<object, View>> CarouselItemViews =
-            new ConditionalWeakTable<CarouselView, Dictionary<object, View>>();
+        private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> ItemViews =
+            new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
 
         /// <summary>The page shown: the top modal page, else the main page (its current page).</summary>
         public static Page TopPage
@@ -68,20 +69,21 @@ namespace PlatformStandIn
             }
         }
 
-        /// <summary>The view of a carousel item, made from the item template once per item.</summary>
-        public static View CarouselItemView(CarouselView carousel, object item)
+        /// <summary>The view of an item of a carousel or collection, made from the item template once
+        /// per item.</summary>
+        public static View ItemView(ItemsView itemsView, object item)
         {
             if (item == null)
             {
                 return null;
             }
 
-            var views = CarouselItemViews.GetOrCreateValue(carousel);
+            var views = ItemViews.GetOrCreateValue(itemsView);
             if (!views.TryGetValue(item, out var view))
             {
-                var template = carousel.ItemTemplate is DataTemplateSelector selector
-                    ? selector.SelectTemplate(item, carousel)
-                    : carousel.ItemTemplate;
+                var template = itemsView.ItemTemplate is DataTemplateSelector selector
+                    ? selector.SelectTemplate(item, itemsView)
+                    : itemsView.ItemTemplate;
                 view = template?.CreateContent() as View;
                 if (view != null)
                 {
@@ -90,7 +92,7 @@ namespace PlatformStandIn
                         view.BindingContext = item;
                     }
 
-                    carousel.AddLogicalChild(view);
+                    itemsView.AddLogicalChild(view);
                 }
 
                 views[item] = view;
@@ -121,10 +123,17 @@ namespace PlatformStandIn
 
                     break;
                 case CarouselView carousel:
-                    var view = CarouselItemView(carousel, carousel.CurrentItem);
+                    var view = ItemView(carousel, carousel.CurrentItem);
                     if (view != null)
                     {
                         yield return view;
+                    }
+
+                    break;
+                case ItemsView itemsView:
+                    foreach (var item in itemsView.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+                    {
+                        yield return ItemView(itemsView, item);
                     }
 
                     break;
@@ -154,9 +163,9 @@ namespace PlatformStandIn
         {
             switch (element)
             {
-                case Label label:
+                case Label label when !string.IsNullOrWhiteSpace(label.FormattedText?.ToString() ?? label.Text):
                     return $"label: {label.FormattedText?.ToString() ?? label.Text}";
-                case Button button:
+                case Button button when !string.IsNullOrWhiteSpace(button.Text):
                     return $"button: {button.Text}";
                 case Entry entry:
                     return string.IsNullOrEmpty(entry.Text) ? $"entry: ({entry.Placeholder})" : $"entry: {entry.Text}";

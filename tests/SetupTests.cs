@@ -1,0 +1,128 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using Xunit;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Models;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup;
+
+namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
+{
+    public class SetupTests
+    {
+        [Fact]
+        public async Task TheRoomSetupStoresTheRoomWithItsSensorsAndOpensTheDashboard()
+        {
+            Simulation.UseSensors(new { name = "S1", temperature = 21.5 }, new { name = "S2", temperature = 19.5 });
+            using var session = new AppSession();
+            session.Database.CreateOrUpdate(new UserModel("alice"));
+            await session.StartAsync();
+            await session.WaitForScreenAsync("SetupPage", "Setup (1/6)");
+            Permissions.UserAllows = false;
+
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (2/6)", "label: Turn on Bluetooth");
+            await session.TapAsync("Back");
+            await session.WaitForScreenAsync("SetupPage", "Setup (1/6)");
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (2/6)");
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (3/6)", "label: Room settings");
+
+            var setup = await session.ViewModelAsync<SetupViewModel>();
+            var room = ((SetupRoomConfigViewModel)setup.CurrentPage).RoomEditViewModel;
+            await session.RunAsync(() =>
+            {
+                PlatformStandIn.Phone.Type("e.g. Living room", "Office");
+                room.TemperatureUnit = TemperatureUnit.Fahrenheit;
+                room.TemperatureLimitMinPicker.SetValue(19);
+                room.HumidityLimitMaxPicker.SetValue(55);
+            });
+
+            // Location is refused: the step stays.
+            await session.TapAsync("Next");
+            await session.WaitForOutputAsync("[alert] To find Bluetooth sensors nearby");
+            await session.WaitForScreenAsync("SetupPage", "Setup (3/6)");
+
+            Permissions.UserAllows = true;
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (4/6)", "label: 2 sensors found", "label: S1", "label: S2");
+
+            await session.TapAsync("S1");
+            await session.TapAsync("S2");
+            await session.TapAsync("Next");
+            await session.WaitForOutputAsync("[alert] Please select at least one sensor.");
+            await session.TapAsync("S1");
+            await session.TapAsync("S2");
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (5/6)", "label: Place the sensors in the room.");
+
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (6/6)", "button: Start");
+            await session.TapAsync("S1");
+            await session.WaitForScreenAsync("SensorConfigurationPage", "entry: S1");
+            var sensor = await session.ViewModelAsync<SensorConfigurationViewModel>();
+            await session.RunAsync(() =>
+            {
+                var edit = sensor.EditViewModel;
+                edit.SensorName = "Window";
+                edit.SensorTemperatureCalibration = 0.5;
+                edit.SensorHumidityCalibration = -1.0;
+                edit.OtherSensor = edit.OtherSensors.Single(x => x.Id == "S2");
+                edit.DistancePicker.SelectedItem = edit.DistancePicker.Items.Single(x => x.Value == 2.5);
+                sensor.CmdSave.Execute(null);
+            });
+            await session.RunAsync(() => PlatformStandIn.Phone.BackAsync());
+            await session.WaitForScreenAsync("SetupPage", "Setup (6/6)");
+
+            await session.TapAsync("Start");
+            await session.WaitForScreenAsync("DashboardView", "label: Office", "label: Window (S1)", "label: S2");
+
+            var stored = session.Database.ReadRoom();
+            Assert.Equal("Office", stored.Description);
+            Assert.Equal(TemperatureUnit.Fahrenheit, stored.TemperatureUnit);
+            Assert.Equal(19, stored.TemperatureLimitMin);
+            Assert.Equal(55, stored.HumidityLimitMax);
+            Assert.Equal(new[] { "S1", "S2" }, stored.SensorIds);
+            Assert.Equal(4, stored.GetSensorPosition("S1"));
+            Assert.Equal(6, stored.GetSensorPosition("S2"));
+            var sensors = session.Database.ReadSensors();
+            var s1 = sensors.Single(x => x.Id == "S1");
+            Assert.Equal("Window", s1.Name);
+            Assert.Equal(0.5, s1.TemperatureCalibration);
+            Assert.Equal(-1.0, s1.HumidityCalibration);
+            Assert.Equal(2.5, s1.GetDistance("S2"));
+            Assert.Equal(2.5, sensors.Single(x => x.Id == "S2").GetDistance("S1"));
+        }
+
+        [Fact]
+        public async Task TheAddSensorSetupAddsANewlyFoundSensorToTheStoredRoom()
+        {
+            Simulation.UseSensors(new { name = "S1", temperature = 21.5 }, new { name = "S2", temperature = 19.5 });
+            using var session = new AppSession();
+            session.StoreRoom("alice", "S1");
+            await session.StartAsync();
+            await session.WaitForScreenAsync("DashboardView", "label: Office");
+
+            var dashboard = await session.ViewModelAsync<DashboardViewModel>();
+            await session.RunAsync(() => dashboard.CmdItemSelected.Execute(dashboard.Items.OfType<RoomItemViewModel>().Single()));
+            await session.WaitForScreenAsync("RoomConfigurationView", "button: Add sensor");
+            await session.TapAsync("Add sensor");
+
+            await session.WaitForScreenAsync("SetupPage", "Setup (1/3)", "label: 2 sensors found");
+            await session.TapAsync("S2");
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (2/3)");
+            await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (3/3)");
+            await session.TapAsync("Start");
+
+            await session.WaitForScreenAsync("DashboardView", "label: S1", "label: S2");
+            var stored = session.Database.ReadRoom();
+            Assert.Equal(new[] { "S1", "S2" }, stored.SensorIds);
+            Assert.Equal(2, stored.SensorPositions.Count);
+        }
+    }
+}
