@@ -7,8 +7,9 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
 {
     /// <summary>
     /// Runs the app as a phone would and writes its screens to standard output. The lines read from
-    /// standard input are the user's touches: "tap TEXT", "type FIELD=TEXT", "answer BUTTON" (the
-    /// answer to the next dialog), "back", "screen" and "quit".
+    /// standard input are the user's touches: "tap TEXT", "type FIELD=TEXT", "pull" (pull the list
+    /// down to refresh it), "answer BUTTON" (the answer to the next dialog), "back", "screen" and
+    /// "quit".
     /// </summary>
     public static class Program
     {
@@ -36,6 +37,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
                             case "tap": Phone.Tap(argument); break;
                             case "type": Phone.Type(argument.Split('=')[0], argument.Substring(argument.IndexOf('=') + 1)); break;
                             case "answer": DialogAnswers.Enqueue(argument); break;
+                            case "pull": Phone.Pull(); break;
                             case "back": await Phone.BackAsync(); break;
                             case "screen": Console.WriteLine(Phone.ScreenText()); break;
                             case "quit": Phone.MainLoop.Quit(); break;

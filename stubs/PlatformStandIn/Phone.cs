@@ -2,7 +2,7 @@
 // no more): it installs the platform services, runs the main thread, sends Appearing and
 // Disappearing as pages are set, pushed and popped (normal and modal), answers alerts and action
 // sheets through the dialog queue of the Acr.UserDialogs stand-in, and writes each page that
-// appears to standard output. Tap, Type and Back are the user's touches.
+// appears to standard output. Tap, Type, Pull and Back are the user's touches.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -211,6 +211,14 @@ namespace PlatformStandIn
             var entry = Screen.Elements(Screen.TopPage).OfType<Entry>().FirstOrDefault(x => x.Text == field || x.Placeholder == field)
                 ?? throw new InvalidOperationException($"No entry shows \"{field}\".");
             entry.Text = text;
+        }
+
+        /// <summary>Pulls the list of the screen down, which refreshes it.</summary>
+        public static void Pull()
+        {
+            var listView = Screen.Elements(Screen.TopPage).OfType<ListView>().FirstOrDefault(x => x.IsPullToRefreshEnabled)
+                ?? throw new InvalidOperationException("Nothing on the screen refreshes when pulled.");
+            ((IListViewController)listView).SendRefreshing();
         }
 
         /// <summary>The back key: closes the top modal page, else goes back one page.</summary>

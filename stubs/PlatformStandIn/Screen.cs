@@ -1,6 +1,6 @@
 // Part of the phone platform stand-in: what the phone's screen shows, as text. A page is written
 // with its type and title, the title view, the menu, and the texts of its visible labels,
-// buttons and entries; list rows, collection items and the current carousel item are realized as
+// buttons, radio buttons and entries; list rows, collection items and the current carousel item are realized as
 // a renderer would.
 using System.Collections.Generic;
 using System.Linq;
@@ -167,6 +167,8 @@ namespace PlatformStandIn
                     return $"label: {label.FormattedText?.ToString() ?? label.Text}";
                 case Button button when !string.IsNullOrWhiteSpace(button.Text):
                     return $"button: {button.Text}";
+                case RadioButton radioButton:
+                    return $"radio button: {radioButton.Content}{(radioButton.IsChecked ? " (checked)" : string.Empty)}";
                 case Entry entry:
                     return string.IsNullOrEmpty(entry.Text) ? $"entry: ({entry.Placeholder})" : $"entry: {entry.Text}";
                 case TextCell cell:
