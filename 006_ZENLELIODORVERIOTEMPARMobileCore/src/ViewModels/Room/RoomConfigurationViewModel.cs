@@ -167,6 +167,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room
                 // A room with no sensor list gets an empty list so the bound list never sees null.
                 Sensors                                    = _roomModel.Sensors ?? new List<SensorModel>();
                 SummaryViewModel.RoomDescription           = _roomModel.Description;
+                SummaryViewModel.TemperatureUnit           = _roomModel.TemperatureUnit;
                 SummaryViewModel.TemperatureLimitMinPicker.SetValue(_roomModel.TemperatureLimitMin);
                 SummaryViewModel.TemperatureLimitMaxPicker.SetValue(_roomModel.TemperatureLimitMax);
                 SummaryViewModel.HumidityLimitMinPicker.SetValue(_roomModel.HumidityLimitMin);

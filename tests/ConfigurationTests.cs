@@ -1,0 +1,113 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using PlatformStandIn;
+using Xamarin.Forms;
+using Xunit;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Models;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor;
+
+namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
+{
+    public class ConfigurationTests
+    {
+        private static async Task StartDashboardAsync(AppSession session, TemperatureUnit unit = TemperatureUnit.Celsius)
+        {
+            Simulation.UseSensors(new { name = "S1", temperature = 21.5 }, new { name = "S2", temperature = 20.5 });
+            session.StoreRoom("alice", "S1", "S2");
+            var room = session.Database.ReadRoom();
+            room.TemperatureUnit = unit;
+            session.Database.CreateOrUpdate(room);
+            await session.StartAsync();
+            await session.WaitForScreenAsync("DashboardView", "label: Office", "label: S2");
+        }
+
+        [Fact]
+        public async Task TheRoomConfigurationShowsEditsAndStoresTheRoom()
+        {
+            using var session = new AppSession();
+            await StartDashboardAsync(session, TemperatureUnit.Fahrenheit);
+            await session.TapAsync("Office");
+            await session.WaitForScreenAsync("RoomConfigurationView", "label: Fahrenheit", "label: 64 °F - 72 °F", "label: 2.0 K/m");
+            var configuration = await session.ViewModelAsync<RoomConfigurationViewModel>();
+
+            await session.ExecuteAsync(configuration.CmdSave);
+            await session.WaitForScreenAsync("RoomConfigurationView", "entry: Office", "entry: 2.0 K/m");
+            await session.RunAsync(() =>
+            {
+                Phone.Type("Office", "Lab");
+                configuration.EditViewModel.TemperatureUnit = TemperatureUnit.Celsius;
+                configuration.EditViewModel.TemperatureLimitMaxPicker.SetValue(25);
+                Screen.Elements(Screen.TopPage).OfType<Slider>().First().Value = 5;
+            });
+            await session.WaitForScreenAsync("RoomConfigurationView", "entry: 5.0 K/m");
+            await session.ExecuteAsync(configuration.CmdSave);
+
+            await session.WaitForScreenAsync("RoomConfigurationView", "label: Lab", "label: Celsius", "label: 18 °C - 25 °C", "label: 5.0 K/m");
+            var stored = session.Database.ReadRoom();
+            Assert.Equal("Lab", stored.Description);
+            Assert.Equal(TemperatureUnit.Celsius, stored.TemperatureUnit);
+            Assert.Equal(25, stored.TemperatureLimitMax);
+            Assert.Equal(5.0, stored.TemperatureGradientLimit);
+            Assert.Equal(new[] { "S1", "S2" }, stored.SensorIds);
+
+            await session.TapAsync("S2");
+            await session.WaitForScreenAsync("SensorConfigurationPage", "label: S2");
+        }
+
+        [Fact]
+        public async Task TheSensorConfigurationStoresTheSettingsAndDeletesAfterConfirmation()
+        {
+            using var session = new AppSession();
+            await StartDashboardAsync(session);
+            await session.TapAsync("S1");
+            await session.WaitForScreenAsync("SensorConfigurationPage", "label: S1", "button: Delete sensor");
+            var configuration = await session.ViewModelAsync<SensorConfigurationViewModel>();
+
+            await session.ExecuteAsync(configuration.CmdSave);
+            await session.WaitForScreenAsync("SensorConfigurationPage", "entry: S1");
+            await session.RunAsync(() =>
+            {
+                var edit = configuration.EditViewModel;
+                edit.SensorName = "Door";
+                edit.SensorDescription = "Next to the door";
+                edit.SensorTemperatureCalibration = -0.3;
+                edit.SensorHumidityCalibration = 1.2;
+                edit.OtherSensor = edit.OtherSensors.Single();
+                edit.DistancePicker.SelectedItem = edit.DistancePicker.Items.Single(x => x.Value == 4.0);
+            });
+            await session.ExecuteAsync(configuration.CmdSave);
+            await session.WaitForScreenAsync("SensorConfigurationPage", "label: Door (S1)", "label: 4.0 m");
+
+            var s1 = session.Database.ReadSensors().Single(x => x.Id == "S1");
+            Assert.Equal("Door", s1.Name);
+            Assert.Equal("Next to the door", s1.Description);
+            Assert.Equal(-0.3, s1.TemperatureCalibration);
+            Assert.Equal(1.2, s1.HumidityCalibration);
+            Assert.Equal(4.0, s1.GetDistance("S2"));
+            Assert.Equal(4.0, session.Database.ReadSensors().Single(x => x.Id == "S2").GetDistance("S1"));
+
+            // Refused: nothing changes.
+            await session.TapAsync("Delete sensor");
+            await session.WaitForOutputAsync("[tap] Keep");
+            await session.WaitForScreenAsync("SensorConfigurationPage");
+            Assert.Equal(new[] { "S1", "S2" }, session.Database.ReadRoom().SensorIds);
+
+            DialogAnswers.Enqueue("Delete");
+            await session.TapAsync("Delete sensor");
+            await session.WaitForScreenAsync("DashboardView", "label: S2");
+            Assert.Equal(new[] { "S2" }, session.Database.ReadRoom().SensorIds);
+            // Still nearby, S1 is seen again, but as a new sensor without its settings.
+            Assert.DoesNotContain(session.Database.ReadSensors(), x => x.Name == "Door");
+
+            // Without sensors the dashboard opens the add-sensor setup.
+            await session.TapAsync("S2");
+            await session.WaitForScreenAsync("SensorConfigurationPage", "label: S2");
+            DialogAnswers.Enqueue("Delete");
+            await session.TapAsync("Delete sensor");
+            await session.WaitForScreenAsync("SetupPage", "Setup (1/3)");
+            Assert.Empty(session.Database.ReadRoom().SensorIds);
+        }
+    }
+}
