@@ -59,21 +59,21 @@ var xMin = pick(c.xMin, Math.min.apply(null, c.x)), xMax = pick(c.xMax, Math.max
 var yMin = pick(c.yMin, Math.min.apply(null, c.y)), yMax = pick(c.yMax, Math.max.apply(null, c.y));
 if (xMax === xMin) { xMax = xMin + 1; }
 if (yMax === yMin) { yMax = yMin + 1; }
-var left = 40, right = 8, top = 8, bottom = 24;
-function px(x) { return left + (x - xMin) / (xMax - xMin) * (w - left - right); }
-function py(y) { return h - bottom - (y - yMin) / (yMax - yMin) * (h - top - bottom); }
+var padLeft = 40, padRight = 8, padTop = 8, padBottom = 24;
+function px(x) { return padLeft + (x - xMin) / (xMax - xMin) * (w - padLeft - padRight); }
+function py(y) { return h - padBottom - (y - yMin) / (yMax - yMin) * (h - padTop - padBottom); }
 function day(x) { var d = new Date(x); return d.getUTCDate() + '.' + (d.getUTCMonth() + 1) + '. ' + d.getUTCHours() + ':00'; }
 ctx.font = '10px sans-serif'; ctx.fillStyle = '#616F7A'; ctx.strokeStyle = '#E0E3E6'; ctx.lineWidth = 1;
 for (var i = 0; i <= 4; i++) {
   var v = yMin + (yMax - yMin) * i / 4;
-  ctx.beginPath(); ctx.moveTo(left, py(v)); ctx.lineTo(w - right, py(v)); ctx.stroke();
+  ctx.beginPath(); ctx.moveTo(padLeft, py(v)); ctx.lineTo(w - padRight, py(v)); ctx.stroke();
   ctx.fillText(v.toFixed(1), 2, py(v) + 3);
 }
-ctx.fillText(day(xMin), left, h - 6);
-ctx.textAlign = 'right'; ctx.fillText(day(xMax), w - right, h - 6);
+ctx.fillText(day(xMin), padLeft, h - 6);
+ctx.textAlign = 'right'; ctx.fillText(day(xMax), w - padRight, h - 6);
 ctx.strokeStyle = c.rangeColor; ctx.setLineDash([4, 4]);
 [c.warningMin, c.warningMax].forEach(function (v) {
-  if (v !== null) { ctx.beginPath(); ctx.moveTo(left, py(v)); ctx.lineTo(w - right, py(v)); ctx.stroke(); }
+  if (v !== null) { ctx.beginPath(); ctx.moveTo(padLeft, py(v)); ctx.lineTo(w - padRight, py(v)); ctx.stroke(); }
 });
 ctx.setLineDash([]); ctx.strokeStyle = c.lineColor; ctx.lineWidth = 2; ctx.beginPath();
 for (var j = 0; j < c.x.length; j++) {
