@@ -178,12 +178,6 @@ namespace PlatformStandIn
                     listView.NotifyRowTapped(((ITemplatedItemsView<Cell>)listView).TemplatedItems.IndexOf(cell), cell);
                     return;
                 }
-
-                if (current is View cellView && cellView.Parent is ViewCell viewCell && viewCell.Parent is ListView rowList)
-                {
-                    rowList.NotifyRowTapped(((ITemplatedItemsView<Cell>)rowList).TemplatedItems.IndexOf(viewCell), viewCell);
-                    return;
-                }
             }
 
             throw new InvalidOperationException($"\"{text}\" is not tappable.");
