@@ -7,9 +7,9 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
 {
     /// <summary>
     /// Runs the app as a phone would and writes its screens to standard output. The lines read from
-    /// standard input are the user's touches: "tap TEXT", "type FIELD=TEXT", "pull" (pull the list
-    /// down to refresh it), "answer BUTTON" (the answer to the next dialog), "back", "screen" and
-    /// "quit".
+    /// standard input are the user's touches: "tap TEXT", "type FIELD=TEXT", "pick FIELD=ITEM",
+    /// "slide N=VALUE", "pull" (pull the list down to refresh it), "answer BUTTON" (the answer to
+    /// the next dialog), "back", "home", "resume", "screen" and "quit".
     /// </summary>
     public static class Program
     {
@@ -35,10 +35,14 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
                         switch (words[0])
                         {
                             case "tap": Phone.Tap(argument); break;
-                            case "type": Phone.Type(argument.Split('=')[0], argument.Substring(argument.IndexOf('=') + 1)); break;
+                            case "type": Phone.Type(Field(argument), Value(argument)); break;
+                            case "pick": Phone.Pick(Field(argument), Value(argument)); break;
+                            case "slide": Phone.Slide(Field(argument), Value(argument)); break;
                             case "answer": DialogAnswers.Enqueue(argument); break;
                             case "pull": Phone.Pull(); break;
                             case "back": await Phone.BackAsync(); break;
+                            case "home": Phone.Home(); break;
+                            case "resume": Phone.Resume(); break;
                             case "screen": Console.WriteLine(Phone.ScreenText()); break;
                             case "quit": Phone.MainLoop.Quit(); break;
                         }
@@ -50,5 +54,9 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
                 }, null);
             }
         }
+
+        private static string Field(string argument) => argument.Split('=')[0];
+
+        private static string Value(string argument) => argument.Substring(argument.IndexOf('=') + 1);
     }
 }

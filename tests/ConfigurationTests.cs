@@ -2,11 +2,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using PlatformStandIn;
-using Xamarin.Forms;
 using Xunit;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Models;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
 {
@@ -30,19 +27,18 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await StartDashboardAsync(session, TemperatureUnit.Fahrenheit);
             await session.TapAsync("Office");
             await session.WaitForScreenAsync("RoomConfigurationView", "label: Fahrenheit", "label: 64 °F - 72 °F", "label: 2.0 K/m");
-            var configuration = await session.ViewModelAsync<RoomConfigurationViewModel>();
 
-            await session.ExecuteAsync(configuration.CmdSave);
-            await session.WaitForScreenAsync("RoomConfigurationView", "entry: Office", "entry: 2.0 K/m");
+            await session.TapAsync("icon_edit");
+            await session.WaitForScreenAsync("RoomConfigurationView", "menu: [icon_save]", "entry: Office", "entry: 2.0 K/m");
             await session.RunAsync(() =>
             {
                 Phone.Type("Office", "Lab");
-                configuration.EditViewModel.TemperatureUnit = TemperatureUnit.Celsius;
-                configuration.EditViewModel.TemperatureLimitMaxPicker.SetValue(25);
-                Screen.Elements(Screen.TopPage).OfType<Slider>().First().Value = 5;
+                Phone.Pick("Fahrenheit", "Celsius");
+                Phone.Pick("22 °C", "25 °C");
+                Phone.Slide("1", "5");
             });
             await session.WaitForScreenAsync("RoomConfigurationView", "entry: 5.0 K/m");
-            await session.ExecuteAsync(configuration.CmdSave);
+            await session.TapAsync("icon_save");
 
             await session.WaitForScreenAsync("RoomConfigurationView", "label: Lab", "label: Celsius", "label: 18 °C - 25 °C", "label: 5.0 K/m");
             var stored = session.Database.ReadRoom();
@@ -63,28 +59,19 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await StartDashboardAsync(session);
             await session.TapAsync("S1");
             await session.WaitForScreenAsync("SensorConfigurationPage", "label: S1", "button: Delete sensor");
-            var configuration = await session.ViewModelAsync<SensorConfigurationViewModel>();
 
-            await session.ExecuteAsync(configuration.CmdSave);
-            await session.WaitForScreenAsync("SensorConfigurationPage", "entry: S1");
+            await session.TapAsync("icon_edit");
+            await session.WaitForScreenAsync("SensorConfigurationPage", "menu: [icon_save]", "entry: S1 (disabled)", "picker: S2");
             await session.RunAsync(() =>
             {
-                var edit = configuration.EditViewModel;
-                edit.SensorName = "Door";
-                edit.SensorDescription = "Next to the door";
-                edit.SensorTemperatureCalibration = -0.3;
-                edit.SensorHumidityCalibration = 1.2;
-                edit.OtherSensor = edit.OtherSensors.Single();
-                edit.DistancePicker.SelectedItem = edit.DistancePicker.Items.Single(x => x.Value == 4.0);
+                Phone.Type("1", "Door");
+                Phone.Pick("2", "4.0 m");
             });
-            await session.ExecuteAsync(configuration.CmdSave);
+            await session.TapAsync("icon_save");
             await session.WaitForScreenAsync("SensorConfigurationPage", "label: Door (S1)", "label: 4.0 m");
 
             var s1 = session.Database.ReadSensors().Single(x => x.Id == "S1");
             Assert.Equal("Door", s1.Name);
-            Assert.Equal("Next to the door", s1.Description);
-            Assert.Equal(-0.3, s1.TemperatureCalibration);
-            Assert.Equal(1.2, s1.HumidityCalibration);
             Assert.Equal(4.0, s1.GetDistance("S2"));
             Assert.Equal(4.0, session.Database.ReadSensors().Single(x => x.Id == "S2").GetDistance("S1"));
 

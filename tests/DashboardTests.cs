@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -41,8 +42,14 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             Assert.Equal("-58", sensors["S1"].CurrentRssiDisplay);
             Assert.Equal($"Version {AppInfo.VersionString}", dashboard.Version);
 
-            // S2 cools down into the limits: the average is 21.0 and the gradient 1.0.
+            // S2 cools down into the limits while the app is in the background: the values follow
+            // only once it is back; then the average is 21.0 and the gradient 1.0.
+            await session.RunAsync(Phone.Home);
             Simulation.UseSensors(Sensor("S1", 21.5, step: 0), Sensor("S2", 20.5, step: 0));
+            await Task.Delay(3000);
+            await session.WaitForScreenAsync("DashboardView", "label: 24.5");
+            await session.RunAsync(Phone.Resume);
+            await session.WaitForScreenAsync("DashboardView", "label: 20.5");
             Simulation.WaitUntil(() => room.Status == RoomStatus.Ok && sensors["S2"].Status == RoomStatus.Ok);
             Assert.Equal("21.0", room.TemperatureAvgDisplay);
             Assert.Equal("1.0", room.TemperatureGradientAvgDisplay);
@@ -95,18 +102,14 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             {
                 await session.ExecuteAsync(chart.Command);
                 await session.WaitForScreenAsync("ContentPage", $"label: {chart.Title}", "radio button: 1 day (checked)");
-                var dialog = await session.ViewModelAsync<ChartDialogViewModel>();
-                Simulation.WaitUntil(() => dialog.HtmlChart != null);
-                Assert.Equal(chart.LastValue, (double)Series(dialog.HtmlChart)["y"].Last(), 3);
+                Assert.Equal(chart.LastValue, (double)(await ShownChartAsync(session, _ => true))["y"].Last(), 3);
                 await session.RunAsync(() => Phone.BackAsync());
                 await session.WaitForScreenAsync("DashboardView");
             }
 
             await session.ExecuteAsync(s1.CmdShowTemperatureChart);
             await session.WaitForScreenAsync("ContentPage", "label: Temperature [°C]");
-            var sensorDialog = await session.ViewModelAsync<ChartDialogViewModel>();
-            Simulation.WaitUntil(() => sensorDialog.HtmlChart != null && !sensorDialog.IsLoading);
-            var oneDay = Series(sensorDialog.HtmlChart);
+            var oneDay = await ShownChartAsync(session, _ => true);
             Assert.Equal(144, oneDay["y"].Count());
             Assert.Equal(18.0, (double)oneDay["warningMin"]);
             Assert.Equal(22.0, (double)oneDay["warningMax"]);
@@ -115,8 +118,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             Assert.Equal(TimeSpan.FromDays(1).TotalMilliseconds, (double)oneDay["xMax"] - (double)oneDay["xMin"]);
 
             await session.TapAsync("7 days");
-            Simulation.WaitUntil(() => Series(sensorDialog.HtmlChart)["y"].Count() == 150);
-            Assert.Equal(TimeSpan.FromDays(7).TotalMilliseconds, (double)Series(sensorDialog.HtmlChart)["xMax"] - (double)Series(sensorDialog.HtmlChart)["xMin"]);
+            var sevenDays = await ShownChartAsync(session, x => x["y"].Count() == 150);
+            Assert.Equal(TimeSpan.FromDays(7).TotalMilliseconds, (double)sevenDays["xMax"] - (double)sevenDays["xMin"]);
         }
 
         [Fact]
@@ -133,6 +136,25 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
 
             await session.TapAsync("S2");
             await session.WaitForScreenAsync("SensorConfigurationPage", "label: S2", "button: Delete sensor");
+        }
+
+        /// <summary>The data of the chart page that the dialog's web view shows, once it is as expected.</summary>
+        private static async Task<JObject> ShownChartAsync(AppSession session, Func<JObject, bool> expected)
+        {
+            var end = DateTime.Now.AddSeconds(20);
+            while (true)
+            {
+                var screen = await session.WaitForScreenAsync("ContentPage", "web view: /");
+                var path = screen.Substring(screen.IndexOf("web view: ", StringComparison.Ordinal) + "web view: ".Length).Split('\n')[0].Trim();
+                var series = Series(File.ReadAllText(path));
+                if (expected(series))
+                {
+                    return series;
+                }
+
+                Assert.True(DateTime.Now < end, $"The chart did not show the expected series:\n{series}");
+                await Task.Delay(100);
+            }
         }
 
         /// <summary>The data of the chart page.</summary>

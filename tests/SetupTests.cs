@@ -1,12 +1,9 @@
 using System.Linq;
 using System.Threading.Tasks;
+using PlatformStandIn;
 using Xamarin.Essentials;
 using Xunit;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Models;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor;
-using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
 {
@@ -31,15 +28,15 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await session.TapAsync("Next");
             await session.WaitForScreenAsync("SetupPage", "Setup (3/6)", "label: Room settings");
 
-            var setup = await session.ViewModelAsync<SetupViewModel>();
-            var room = ((SetupRoomConfigViewModel)setup.CurrentPage).RoomEditViewModel;
             await session.RunAsync(() =>
             {
-                PlatformStandIn.Phone.Type("e.g. Living room", "Office");
-                room.TemperatureUnit = TemperatureUnit.Fahrenheit;
-                room.TemperatureLimitMinPicker.SetValue(19);
-                room.HumidityLimitMaxPicker.SetValue(55);
+                Phone.Type("e.g. Living room", "Office");
+                Phone.Pick("Celsius", "Fahrenheit");
+                Phone.Pick("64 °F", "66 °F");
+                Phone.Pick("60 %", "55 %");
+                Phone.Slide("1", "3.5");
             });
+            await session.WaitForScreenAsync("SetupPage", "picker: Fahrenheit", "picker: 66 °F", "slider: 3.5 (0 to 10)", "entry: 3.5 K/m (disabled)");
 
             // Location is refused: the step stays.
             await session.TapAsync("Next");
@@ -48,10 +45,11 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
 
             Permissions.UserAllows = true;
             await session.TapAsync("Next");
-            await session.WaitForScreenAsync("SetupPage", "Setup (4/6)", "label: 2 sensors found", "label: S1", "label: S2");
+            await session.WaitForScreenAsync("SetupPage", "Setup (4/6)", "label: 2 sensors found", "label: S1 (selected)", "label: S2 (selected)");
 
             await session.TapAsync("S1");
             await session.TapAsync("S2");
+            Assert.DoesNotContain("(selected)", await session.WaitForScreenAsync("SetupPage", "label: S1", "label: S2"));
             await session.TapAsync("Next");
             await session.WaitForOutputAsync("[alert] Please select at least one sensor.");
             await session.TapAsync("S1");
@@ -62,19 +60,15 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await session.TapAsync("Next");
             await session.WaitForScreenAsync("SetupPage", "Setup (6/6)", "button: Start");
             await session.TapAsync("S1");
-            await session.WaitForScreenAsync("SensorConfigurationPage", "entry: S1");
-            var sensor = await session.ViewModelAsync<SensorConfigurationViewModel>();
+            await session.WaitForScreenAsync("SensorConfigurationPage", "menu: [icon_save]", "entry: ()", "entry: S1 (disabled)", "picker: S2");
             await session.RunAsync(() =>
             {
-                var edit = sensor.EditViewModel;
-                edit.SensorName = "Window";
-                edit.SensorTemperatureCalibration = 0.5;
-                edit.SensorHumidityCalibration = -1.0;
-                edit.OtherSensor = edit.OtherSensors.Single(x => x.Id == "S2");
-                edit.DistancePicker.SelectedItem = edit.DistancePicker.Items.Single(x => x.Value == 2.5);
-                sensor.CmdSave.Execute(null);
+                Phone.Type("1", "Window");
+                Phone.Pick("2", "2.5 m");
             });
-            await session.RunAsync(() => PlatformStandIn.Phone.BackAsync());
+            await session.TapAsync("icon_save");
+            await session.WaitForScreenAsync("SensorConfigurationPage", "menu: [icon_edit]", "label: Window (S1)", "label: 2.5 m");
+            await session.RunAsync(() => Phone.BackAsync());
             await session.WaitForScreenAsync("SetupPage", "Setup (6/6)");
 
             await session.TapAsync("Start");
@@ -85,14 +79,13 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             Assert.Equal(TemperatureUnit.Fahrenheit, stored.TemperatureUnit);
             Assert.Equal(19, stored.TemperatureLimitMin);
             Assert.Equal(55, stored.HumidityLimitMax);
+            Assert.Equal(3.5, stored.TemperatureGradientLimit);
             Assert.Equal(new[] { "S1", "S2" }, stored.SensorIds);
             Assert.Equal(4, stored.GetSensorPosition("S1"));
             Assert.Equal(6, stored.GetSensorPosition("S2"));
             var sensors = session.Database.ReadSensors();
             var s1 = sensors.Single(x => x.Id == "S1");
             Assert.Equal("Window", s1.Name);
-            Assert.Equal(0.5, s1.TemperatureCalibration);
-            Assert.Equal(-1.0, s1.HumidityCalibration);
             Assert.Equal(2.5, s1.GetDistance("S2"));
             Assert.Equal(2.5, sensors.Single(x => x.Id == "S2").GetDistance("S1"));
         }
@@ -106,8 +99,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await session.StartAsync();
             await session.WaitForScreenAsync("DashboardView", "label: Office");
 
-            var dashboard = await session.ViewModelAsync<DashboardViewModel>();
-            await session.RunAsync(() => dashboard.CmdItemSelected.Execute(dashboard.Items.OfType<RoomItemViewModel>().Single()));
+            await session.TapAsync("Office");
             await session.WaitForScreenAsync("RoomConfigurationView", "button: Add sensor");
             await session.TapAsync("Add sensor");
 

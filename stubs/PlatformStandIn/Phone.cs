@@ -2,9 +2,11 @@
 // no more): it installs the platform services, runs the main thread, sends Appearing and
 // Disappearing as pages are set, pushed and popped (normal and modal), answers alerts and action
 // sheets through the dialog queue of the Acr.UserDialogs stand-in, and writes each page that
-// appears to standard output. Tap, Type, Pull and Back are the user's touches.
+// appears to standard output. Tap, Type, Pick, Slide, Pull, Back, Home and Resume are the user's
+// touches.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -134,13 +136,14 @@ namespace PlatformStandIn
         public static string ScreenText() => Screen.Describe(Screen.TopPage);
 
         /// <summary>
-        /// Taps the menu item, button, radio button or tappable text that shows the text; a tap
-        /// on a list row or collection item that has no gesture of its own selects it.
+        /// Taps the menu item (by its text, or its icon's name), button, radio button or tappable
+        /// text that shows the text; a tap on a list row or collection item that has no gesture of
+        /// its own selects it.
         /// </summary>
         public static void Tap(string text)
         {
             var page = Screen.TopPage;
-            var menuItem = page.ToolbarItems.FirstOrDefault(x => x.Text == text);
+            var menuItem = page.ToolbarItems.FirstOrDefault(x => Screen.MenuText(x) == text || Screen.MenuText(x) == $"[{text}]");
             if (menuItem != null)
             {
                 ((IMenuItemController)menuItem).Activate();
@@ -199,12 +202,56 @@ namespace PlatformStandIn
             }
         }
 
-        /// <summary>Types the text into the entry that shows the field's text or placeholder.</summary>
+        /// <summary>
+        /// Types the text into the entry that shows the field's text or placeholder, or, for a
+        /// number N, into the N-th entry of the screen. A disabled entry takes no typing.
+        /// </summary>
         public static void Type(string field, string text)
         {
-            var entry = Screen.Elements(Screen.TopPage).OfType<Entry>().FirstOrDefault(x => x.Text == field || x.Placeholder == field)
-                ?? throw new InvalidOperationException($"No entry shows \"{field}\".");
+            var entry = Find<Entry>(field, x => x.Text == field || x.Placeholder == field);
+            if (!entry.IsEnabled)
+            {
+                throw new InvalidOperationException($"The entry \"{field}\" is disabled.");
+            }
+
             entry.Text = text;
+        }
+
+        /// <summary>
+        /// Opens the picker that shows the field (its selected item or title), or for a number N
+        /// the N-th picker of the screen, and chooses the item that shows the text.
+        /// </summary>
+        public static void Pick(string field, string item)
+        {
+            var picker = Find<Picker>(field, x => Screen.PickerText(x) == field || Screen.PickerText(x) == $"({field})");
+            var index = picker.Items.IndexOf(item);
+            if (!picker.IsEnabled || index < 0)
+            {
+                throw new InvalidOperationException($"The picker \"{field}\" offers no \"{item}\": {string.Join(", ", picker.Items)}.");
+            }
+
+            ((IElementController)picker).SetValueFromRenderer(Picker.SelectedIndexProperty, index);
+        }
+
+        /// <summary>Moves the N-th slider of the screen to the value, within its range.</summary>
+        public static void Slide(string place, string value)
+        {
+            var slider = Find<Slider>(place, x => false);
+            if (!slider.IsEnabled || !double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
+            {
+                throw new InvalidOperationException($"The slider {place} cannot be set to \"{value}\".");
+            }
+
+            ((IElementController)slider).SetValueFromRenderer(Slider.ValueProperty, number);
+        }
+
+        /// <summary>The visible control of the screen that shows the field, else the N-th one.</summary>
+        private static T Find<T>(string field, Func<T, bool> shows) where T : View
+        {
+            var controls = Screen.Elements(Screen.TopPage).OfType<T>().ToList();
+            return controls.FirstOrDefault(shows)
+                ?? (int.TryParse(field, out var place) && place >= 1 && place <= controls.Count ? controls[place - 1] : null)
+                ?? throw new InvalidOperationException($"No {typeof(T).Name.ToLowerInvariant()} shows \"{field}\".");
         }
 
         /// <summary>Pulls the list of the screen down, which refreshes it.</summary>
@@ -227,6 +274,20 @@ namespace PlatformStandIn
             {
                 await navigationPage.PopAsync();
             }
+        }
+
+        /// <summary>The home key: the app goes to the background and sleeps.</summary>
+        public static void Home()
+        {
+            Console.WriteLine("[home]");
+            Application.Current.SendSleep();
+        }
+
+        /// <summary>The user comes back to the app: it resumes and the screen shows again.</summary>
+        public static void Resume()
+        {
+            Application.Current.SendResume();
+            Console.WriteLine(ScreenText());
         }
 
         private static bool Shows(Element element, string text)
