@@ -88,6 +88,10 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             // Still nearby, S1 is seen again, but as a new sensor without its settings.
             Assert.DoesNotContain(session.Database.ReadSensors(), x => x.Name == "Door");
 
+            // The remaining sensor's card still follows its live values.
+            Simulation.UseSensors(new { name = "S1", temperature = 21.5 }, new { name = "S2", temperature = 23.5 });
+            await session.WaitForScreenAsync("DashboardView", "label: 23.5");
+
             // Without sensors the dashboard opens the add-sensor setup.
             await session.TapAsync("S2");
             await session.WaitForScreenAsync("SensorConfigurationPage", "label: S2");

@@ -69,7 +69,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await session.TapAsync("icon_save");
             await session.WaitForScreenAsync("SensorConfigurationPage", "menu: [icon_edit]", "label: Window (S1)", "label: 2.5 m");
             await session.RunAsync(() => Phone.BackAsync());
-            await session.WaitForScreenAsync("SetupPage", "Setup (6/6)");
+            await session.WaitForScreenAsync("SetupPage", "Setup (6/6)", "label: Window (S1)");
 
             await session.TapAsync("Start");
             await session.WaitForScreenAsync("DashboardView", "label: Office", "label: Window (S1)", "label: S2");

@@ -230,15 +230,13 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.SensorService
                 {
                     // SingleOrDefault throws if two cached sensors share an id.
                     SensorModel sensor = _sensors.SingleOrDefault(x => string.Equals(x.Id, sensorId));
-                    if (sensor != null)
+                    // Only what was actually deleted leaves the cache; the remaining sensors keep
+                    // their instances, which the room and the dashboard hold.
+                    if (sensor != null && _database.Delete(sensor))
                     {
-                        _database.Delete(sensor);
+                        _sensors.Remove(sensor);
                     }
                 }
-                // Reloads from the database instead of removing the items one by one, so the cache
-                // matches what was actually deleted.
-                _sensors.Clear();
-                _sensors.AddRange(_database.ReadSensors());
                 _sensorsSubject.OnNext(_sensors);
             }
         }

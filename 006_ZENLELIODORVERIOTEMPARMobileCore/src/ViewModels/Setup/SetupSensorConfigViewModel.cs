@@ -128,7 +128,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup
                 this.RoomModel = await this.RoomService.GetRoomAsync();
             }
 
-            this.Sensors = this.RoomModel.Sensors;
+            // A new list, so the list view shows the sensors again with the names edited meanwhile.
+            this.Sensors = new List<SensorModel>(this.RoomModel.Sensors);
         }
 
         #endregion
