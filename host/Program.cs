@@ -8,8 +8,9 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
     /// <summary>
     /// Runs the app as a phone would and writes its screens to standard output. The lines read from
     /// standard input are the user's touches: "tap TEXT", "type FIELD=TEXT", "pick FIELD=ITEM",
-    /// "slide N=VALUE", "pull" (pull the list down to refresh it), "answer BUTTON" (the answer to
-    /// the next dialog), "back", "home", "resume", "screen" and "quit".
+    /// "slide N=VALUE", "drag TEXT=DX,DY" (drags the view that shows TEXT by DX,DY times its size),
+    /// "pull" (pull the list down to refresh it), "answer BUTTON" (the answer to the next dialog),
+    /// "back", "home", "resume", "screen" and "quit".
     /// </summary>
     public static class Program
     {
@@ -38,6 +39,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Host
                             case "type": Phone.Type(Field(argument), Value(argument)); break;
                             case "pick": Phone.Pick(Field(argument), Value(argument)); break;
                             case "slide": Phone.Slide(Field(argument), Value(argument)); break;
+                            case "drag": Phone.Drag(Field(argument), Value(argument)); break;
                             case "answer": DialogAnswers.Enqueue(argument); break;
                             case "pull": Phone.Pull(); break;
                             case "back": await Phone.BackAsync(); break;

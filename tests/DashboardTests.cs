@@ -42,8 +42,10 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             Assert.Equal("-58", sensors["S1"].CurrentRssiDisplay);
             Assert.Equal($"Version {AppInfo.VersionString}", dashboard.Version);
 
-            // S2 cools down into the limits while the app is in the background: the values follow
-            // only once it is back; then the average is 21.0 and the gradient 1.0.
+            // S2 cools down into the limits while the app is in the background (after the refresh,
+            // which restarts the scan when it ends): the values follow only once it is back; then
+            // the average is 21.0 and the gradient 1.0.
+            Simulation.WaitUntil(() => room.UpdatedAt != null && !dashboard.IsRefreshInProgress, 30);
             await session.RunAsync(Phone.Home);
             Simulation.UseSensors(Sensor("S1", 21.5, step: 0), Sensor("S2", 20.5, step: 0));
             await Task.Delay(3000);

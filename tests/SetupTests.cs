@@ -56,6 +56,12 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await session.TapAsync("S2");
             await session.TapAsync("Next");
             await session.WaitForScreenAsync("SetupPage", "Setup (5/6)", "label: Place the sensors in the room.");
+            // S1 starts in cell 4 and S2 in cell 6: S2 dragged onto S1's cell stays, S1 moves up to cell 1.
+            await session.RunAsync(() =>
+            {
+                Phone.Drag("S2", "-2,0");
+                Phone.Drag("S1", "0,-1");
+            });
 
             await session.TapAsync("Next");
             await session.WaitForScreenAsync("SetupPage", "Setup (6/6)", "button: Start");
@@ -81,7 +87,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             Assert.Equal(55, stored.HumidityLimitMax);
             Assert.Equal(3.5, stored.TemperatureGradientLimit);
             Assert.Equal(new[] { "S1", "S2" }, stored.SensorIds);
-            Assert.Equal(4, stored.GetSensorPosition("S1"));
+            Assert.Equal(1, stored.GetSensorPosition("S1"));
             Assert.Equal(6, stored.GetSensorPosition("S2"));
             var sensors = session.Database.ReadSensors();
             var s1 = sensors.Single(x => x.Id == "S1");

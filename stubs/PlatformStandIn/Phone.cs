@@ -2,8 +2,8 @@
 // no more): it installs the platform services, runs the main thread, sends Appearing and
 // Disappearing as pages are set, pushed and popped (normal and modal), answers alerts and action
 // sheets through the dialog queue of the Acr.UserDialogs stand-in, and writes each page that
-// appears to standard output. Tap, Type, Pick, Slide, Pull, Back, Home and Resume are the user's
-// touches.
+// appears to standard output, laid out at the phone's screen size as the renderers lay out what
+// they show. Tap, Type, Pick, Slide, Drag, Pull, Back, Home and Resume are the user's touches.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,6 +22,8 @@ namespace PlatformStandIn
     {
         private static readonly object Subscriber = new object();
         private static readonly ConditionalWeakTable<Element, object> Hooked = new ConditionalWeakTable<Element, object>();
+
+        private static long _touchId;
 
         public static MainLoop MainLoop { get; private set; }
 
@@ -276,6 +278,48 @@ namespace PlatformStandIn
             }
         }
 
+        /// <summary>
+        /// Drags the view that shows the text by dx,dy times its own size with one finger, as the
+        /// platform part of its touch effect (an effect with OnTouchAction(Element, args)) reports
+        /// it: pressed at the view's centre, moved by the offset, released.
+        /// </summary>
+        public static void Drag(string text, string offset)
+        {
+            var element = Screen.Elements(Screen.TopPage).FirstOrDefault(x => Shows(x, text))
+                ?? throw new InvalidOperationException($"Nothing on the screen shows \"{text}\".");
+            var factors = offset.Split(',').Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            for (var current = element; current != null; current = current.Parent)
+            {
+                var effect = (current as View)?.Effects.FirstOrDefault(x => x.GetType().GetMethod("OnTouchAction") != null);
+                if (effect == null)
+                {
+                    continue;
+                }
+
+                var view = (View)current;
+                if (view.Width <= 0 || view.Height <= 0 || factors.Length != 2)
+                {
+                    throw new InvalidOperationException($"\"{text}\" cannot be dragged by {offset}.");
+                }
+
+                var onTouchAction = effect.GetType().GetMethod("OnTouchAction");
+                var arguments = onTouchAction.GetParameters()[1].ParameterType.GetConstructors().Single(x => x.GetParameters().Length == 4);
+                var actionType = arguments.GetParameters()[1].ParameterType;
+                var id = Interlocked.Increment(ref _touchId);
+                var pressed = new Point(view.Width / 2, view.Height / 2);
+                var moved = pressed.Offset(factors[0] * view.Width, factors[1] * view.Height);
+                foreach (var (action, point) in new[] { ("Pressed", pressed), ("Moved", moved), ("Released", moved) })
+                {
+                    var touch = arguments.Invoke(new object[] { id, Enum.Parse(actionType, action), point, action != "Released" });
+                    onTouchAction.Invoke(effect, new object[] { view, touch });
+                }
+
+                return;
+            }
+
+            throw new InvalidOperationException($"\"{text}\" cannot be dragged.");
+        }
+
         /// <summary>The home key: the app goes to the background and sleeps.</summary>
         public static void Home()
         {
@@ -329,7 +373,17 @@ namespace PlatformStandIn
 
             var shown = page is NavigationPage container ? container.CurrentPage : page;
             EnablePlatform(page);
-            EnablePlatform(shown);
+            if (Hook(shown))
+            {
+                shown.DescendantAdded += (sender, e) => EnablePlatform(e.Element);
+            }
+
+            page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+            foreach (var carousel in Screen.Elements(shown).OfType<CarouselView>())
+            {
+                LayOut(carousel, Screen.ItemView(carousel, carousel.CurrentItem));
+            }
+
             page.SendAppearing();
             foreach (var carousel in Screen.Elements(shown).OfType<CarouselView>().Where(Hook))
             {
@@ -349,6 +403,7 @@ namespace PlatformStandIn
                 .Select(item => Screen.ItemView(carousel, item))
                 .Where(view => view != null)
                 .ToList();
+            visibleViews.ForEach(view => LayOut(carousel, view));
             carousel.VisibleViews.Clear();
             visibleViews.ForEach(carousel.VisibleViews.Add);
             var items = carousel.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
@@ -363,14 +418,30 @@ namespace PlatformStandIn
         }
 
         /// <summary>
-        /// A renderer marks the page it shows as platform-enabled; until then the page keeps its
-        /// alerts and action sheets pending.
+        /// A renderer is made for each element shown, and marks it platform-enabled: until then a
+        /// page keeps its alerts and action sheets pending, and a layout does not lay out its
+        /// children.
         /// </summary>
-        private static void EnablePlatform(Page page)
+        private static void EnablePlatform(Element element)
         {
-            if (page != null)
+            if (element is VisualElement visual)
             {
-                page.IsPlatformEnabled = true;
+                visual.IsPlatformEnabled = true;
+            }
+
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            {
+                EnablePlatform(child);
+            }
+        }
+
+        /// <summary>The carousel's renderer lays out an item's view at the carousel's size.</summary>
+        private static void LayOut(CarouselView carousel, View itemView)
+        {
+            if (itemView != null)
+            {
+                EnablePlatform(itemView);
+                itemView.Layout(new Rectangle(0, 0, carousel.Width, carousel.Height));
             }
         }
 
