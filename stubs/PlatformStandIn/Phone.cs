@@ -152,8 +152,7 @@ namespace PlatformStandIn
                 return;
             }
 
-            var element = Screen.Elements(page).FirstOrDefault(x => Shows(x, text))
-                ?? throw new InvalidOperationException($"Nothing on the screen shows \"{text}\".");
+            var element = Showing(text);
             switch (element)
             {
                 case Button button:
@@ -285,8 +284,7 @@ namespace PlatformStandIn
         /// </summary>
         public static void Drag(string text, string offset)
         {
-            var element = Screen.Elements(Screen.TopPage).FirstOrDefault(x => Shows(x, text))
-                ?? throw new InvalidOperationException($"Nothing on the screen shows \"{text}\".");
+            var element = Showing(text);
             var factors = offset.Split(',').Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
             for (var current = element; current != null; current = current.Parent)
             {
@@ -333,6 +331,11 @@ namespace PlatformStandIn
             Application.Current.SendResume();
             Console.WriteLine(ScreenText());
         }
+
+        /// <summary>The first element of the screen that shows the text.</summary>
+        private static Element Showing(string text) =>
+            Screen.Elements(Screen.TopPage).FirstOrDefault(x => Shows(x, text))
+                ?? throw new InvalidOperationException($"Nothing on the screen shows \"{text}\".");
 
         private static bool Shows(Element element, string text)
         {
