@@ -298,24 +298,27 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Db
                         // Make sure to update one sensor after the other
                         var modelsBySensorId = models.GroupBy(x => x.SensorId).OrderBy(x => x.Key).ToDictionary(x => x.Key, x => x.ToList());
                         var entities = new List<SensorDataLogEntity>();
-                        foreach (var modelsBySensor in modelsBySensorId)
+                        // The deletes and the insert are one transaction, so a failing insert
+                        // keeps the old logs.
+                        cn.RunInTransaction(() =>
                         {
-                            var sensorId = modelsBySensor.Key;
-                            var sensorModels = modelsBySensor.Value;
+                            foreach (var modelsBySensor in modelsBySensorId)
+                            {
+                                var sensorId = modelsBySensor.Key;
+                                var sensorModels = modelsBySensor.Value;
 
-                            // Deleting first avoids primary key clashes for log items that are
-                            // sent again with the same Id.
-                            var d = sensorDataLogTable.Delete(x => x.SensorId == sensorId);
-                            entities.AddRange(sensorModels.Select(SensorDataLogConverter.ToEntity));
-                        }
+                                // Deleting first avoids primary key clashes for log items that are
+                                // sent again with the same Id.
+                                var d = sensorDataLogTable.Delete(x => x.SensorId == sensorId);
+                                entities.AddRange(sensorModels.Select(SensorDataLogConverter.ToEntity));
+                            }
 
-                        if (entities.Any())
-                        {
-                            // The deletes and this insert are not in one transaction, so a failing
-                            // insert leaves the affected sensors without the old log.
-                            var r = cn.InsertAll(entities);
-                            result = r == entities.Count;
-                        }
+                            if (entities.Any())
+                            {
+                                var r = cn.InsertAll(entities);
+                                result = r == entities.Count;
+                            }
+                        });
                     }
                 }
             }
@@ -483,8 +486,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Db
         #region Private helper methods
 
         /// <summary>
-        /// Creates missing tables; CreateTable leaves existing tables and data in place. Exceptions
-        /// are swallowed, so a failure shows up only in later calls.
+        /// Creates missing tables; CreateTable leaves existing tables and data in place. A failure
+        /// is thrown to the caller, so no database without its tables is used.
         /// </summary>
         private void Initialize()
         {
@@ -507,6 +510,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Db
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

@@ -397,24 +397,27 @@ namespace PlatformStandIn
         }
 
         /// <summary>
-        /// As the carousel scrolls to the new item, both views are visible while the position
-        /// changes; then the new item's view is the one shown.
+        /// As the carousel scrolls to the new item, both views are visible, in the carousel's order
+        /// as the renderer lists them, while the position changes; then the new item's view is the
+        /// one shown.
         /// </summary>
         private static void ShowCarouselItem(CarouselView carousel, object previousItem, object currentItem)
         {
+            var items = carousel.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             var visibleViews = new[] { previousItem, currentItem }
+                .OrderBy(items.IndexOf)
                 .Select(item => Screen.ItemView(carousel, item))
                 .Where(view => view != null)
                 .ToList();
             visibleViews.ForEach(view => LayOut(carousel, view));
             carousel.VisibleViews.Clear();
             visibleViews.ForEach(carousel.VisibleViews.Add);
-            var items = carousel.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             carousel.Position = Math.Max(0, items.IndexOf(currentItem));
             carousel.VisibleViews.Clear();
-            if (visibleViews.Any())
+            var currentView = Screen.ItemView(carousel, currentItem);
+            if (currentView != null)
             {
-                carousel.VisibleViews.Add(visibleViews.Last());
+                carousel.VisibleViews.Add(currentView);
             }
 
             Console.WriteLine(Screen.Describe(Screen.TopPage));

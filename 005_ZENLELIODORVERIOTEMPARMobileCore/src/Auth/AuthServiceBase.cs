@@ -2,7 +2,6 @@ using Microsoft.Identity.Client;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using System.Web;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Configuration;
 
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Auth
@@ -31,12 +30,10 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Auth
             // A single empty scope string is what gets passed to every interactive request.
             _scopes = new string[] { "" };
 
-            // The secret is URL-encoded because it is inserted into the extra query string.
-            string applicationSecret = HttpUtility.UrlEncode(configurationService.ZenlelioIdApplicationSecret);
-
+            // A public client holds no secret: none is sent with the authorization request.
             PublicClientApplication = PublicClientApplicationBuilder
                 .Create(configurationService.ZenlelioIdClientId)
-                .WithExtraQueryParameters("response_mode=query&client_secret=" + applicationSecret)
+                .WithExtraQueryParameters("response_mode=query")
                 .Build();
         }
 

@@ -62,7 +62,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Bluetooth
             {
                 // ignores - do nothing
             }
-            else if (_totalBytes.IsEmpty() && 1 < data.Length && data.Length < 20 && data[data.Length - 1] == ':') // TDDownloadTotalData hex-3a = colon
+            else if (_totalBytes.IsEmpty() && 9 < data.Length && data.Length < 20 && data[data.Length - 1] == ':') // TDDownloadTotalData hex-3a = colon
             {
                 // first sample information, download values   
 
@@ -140,8 +140,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Bluetooth
             valueToInt16 *= 256;
             valueToInt16 += second & 0xFF; // hex
 
-            // minus when above 32768
-            valueToInt16 -= (valueToInt16 > 32768 ? 65536 : 0);
+            // minus from 32768 on
+            valueToInt16 -= (valueToInt16 >= 32768 ? 65536 : 0);
 
             return valueToInt16;
         }

@@ -168,7 +168,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.RoomService
 
                     var sensorLogList = new List<IList<SensorDataLogModel>>();
                     RoomModel room = await this.GetRoomAsync();
-                    foreach (var sensorId in room.SensorIds)
+                    foreach (var sensorId in room?.SensorIds ?? new List<string>())
                     {
                         var logs = this._sensorService.GetLogs(sensorId);
                         sensorLogList.Add(logs);
@@ -176,9 +176,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.RoomService
 
                     int sensorCount = sensorLogList.Count;
                     // Sample count is the longest log, so sensors with fewer samples drop out of
-                    // the later averages. Max throws InvalidOperationException if the room has no
-                    // sensor ids.
-                    int sampleCount = sensorLogList.Select(x => x.Count).Max();
+                    // the later averages. A room without sensor ids gives no samples.
+                    int sampleCount = sensorLogList.Select(x => x.Count).DefaultIfEmpty().Max();
                     var sampleTimestampBase = sensorLogsUpdatedAt.Value.LocalDateTime;
                     for (int i = 0; i < sampleCount; i++)
                     {
@@ -385,16 +384,16 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.RoomService
                 // and the timestamps are roughly the same.
                 // Is the Assumption wrong this service need to be changed and rebuilded with regard to the actual data on screen first.
                 RoomModel room = await this.GetRoomAsync();
-                var sensorIds = room.SensorIds;
+                var sensorIds = room?.SensorIds ?? new List<string>();
                 int sensorCount = sensorIds.Count;
                 var sensorLogList = new List<List<SensorDataLogModel>>();
-                foreach (var sensorId in room.SensorIds)
+                foreach (var sensorId in sensorIds)
                 {
                     var logs = this._sensorService.GetLogs(sensorId);
                     sensorLogList.Add(logs);
                 }
 
-                int sampleCount = sensorLogList.Select(x => x.Count).Max();
+                int sampleCount = sensorLogList.Select(x => x.Count).DefaultIfEmpty().Max();
                 var sampleTimestampBase = sensorLogsUpdatedAt.Value.LocalDateTime;
                 // Walks back from the newest sample and yields sampleCount - sampleWindow points.
                 // For example, 10 samples with a window of 6 give i = 9..6, so 4 points.

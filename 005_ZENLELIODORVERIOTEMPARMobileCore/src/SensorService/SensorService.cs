@@ -54,6 +54,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.SensorService
         public void Update(SensorModel sensor)
         {
             _database.CreateOrUpdate(sensor);
+            _sensorsSubject.OnNext(_sensors);
         }
 
         public void Update(SensorDataModel sensorDataModel)

@@ -99,9 +99,9 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation
 
 
         /// <summary>
-        /// Page and view model are resolved on thread-pool tasks. Resolution exceptions are
-        /// swallowed and leave null. In that case nothing is shown and the returned task still
-        /// completes normally.
+        /// Page and view model are resolved on thread-pool tasks, and the view model is initialized
+        /// before the page is shown. A resolution or initialization exception faults the returned
+        /// task.
         /// </summary>
         protected virtual async Task InternalNavigateToAsync<T>(bool modal, object parameter) where T: ViewModel
         {
@@ -120,23 +120,25 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Navigation
                     }
                     catch (System.Exception)
                     {
+                        throw;
                     }
                 }
 
                 return page;
             });
 
-            Task<T> viewModelTask = Task.Run( () =>
+            Task<T> viewModelTask = Task.Run(async () =>
             {
                 T viewModel = default;
                 try
                 {
                     // Get ViewModel instance from the service locator
                     viewModel = ServiceLocator.Current.GetInstance<T>();
-                    viewModel.InitializeAsync(parameter);
+                    await viewModel.InitializeAsync(parameter);
                 } 
                 catch (System.Exception)
                 {
+                    throw;
                 }
                 return viewModel;
             });

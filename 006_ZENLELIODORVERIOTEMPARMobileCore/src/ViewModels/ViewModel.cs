@@ -265,28 +265,33 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels
                 this._cmdDataExport = new AsyncCommand(
                     async () =>
                         {
-                            // The loading overlay is hidden only after sharing returns, so an
-                            // exception in copy or share leaves it showing.
+                            // The loading overlay is hidden once sharing returns or copy or share fails.
                             Acr.UserDialogs.UserDialogs.Instance.ShowLoading(string.Empty);
-                            string? documentsPath =
-                                Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                            // The source file name must match the database file name used where
-                            // the database is opened.
-                            string? sourcePath =
-                                System.IO.Path.Combine(documentsPath, "zenlelio.dorverio.tempar.mobile.db");
-                            // The date stamp has day resolution, so two exports on the same day
-                            // reuse one file name; the overwrite flag on the copy lets the second
-                            // replace the first.
-                            string? destinationPath = System.IO.Path.Combine(
-                                FileSystem.CacheDirectory,
-                                $"tempar-go-database_backup_{DateTime.Now:dd-MM-yyyy}.db");
-                            System.IO.File.Copy(sourcePath, destinationPath, true);
+                            try
+                            {
+                                string? documentsPath =
+                                    Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                                // The source file name must match the database file name used where
+                                // the database is opened.
+                                string? sourcePath =
+                                    System.IO.Path.Combine(documentsPath, "zenlelio.dorverio.tempar.mobile.db");
+                                // The date stamp has day resolution, so two exports on the same day
+                                // reuse one file name; the overwrite flag on the copy lets the second
+                                // replace the first.
+                                string? destinationPath = System.IO.Path.Combine(
+                                    FileSystem.CacheDirectory,
+                                    $"tempar-go-database_backup_{DateTime.Now:dd-MM-yyyy}.db");
+                                System.IO.File.Copy(sourcePath, destinationPath, true);
 
-                            var request = new ShareFileRequest
-                                              {Title = "Database Backup", File = new ShareFile(destinationPath)};
+                                var request = new ShareFileRequest
+                                                  {Title = "Database Backup", File = new ShareFile(destinationPath)};
 
-                            await Xamarin.Essentials.Share.RequestAsync(request);
-                            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                                await Xamarin.Essentials.Share.RequestAsync(request);
+                            }
+                            finally
+                            {
+                                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                            }
                         });
                 return this._cmdDataExport;
             }

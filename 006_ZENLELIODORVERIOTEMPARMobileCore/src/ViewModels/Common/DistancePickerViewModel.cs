@@ -18,7 +18,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Common
         public DistancePickerViewModel(double value, double rangeStart, double rangeEnd, double inc)
         {
             _items = new List<DistanceValue>();
-            for (int i = 0; i <= rangeEnd / inc; i++)
+            // Rounded, so a quotient such as 6.9999999 for 0.7 / 0.1 still reaches rangeEnd.
+            for (int i = 0; i <= Math.Round(rangeEnd / inc, 9); i++)
             {
                 _items.Add(new DistanceValue(i * inc));
             }

@@ -1,6 +1,7 @@
 namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 {
 	using System;
+	using System.Collections.Concurrent;
 	using System.Collections.Generic;
 	using System.Diagnostics;
 	using System.Linq;
@@ -25,7 +26,12 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
         /// <summary>
         /// Built chart HTML keyed by day count, filled by UpdateRange.
         /// </summary>
-        private Dictionary<int, string> _htmlChartMap = new Dictionary<int, string>();
+        private ConcurrentDictionary<int, string> _htmlChartMap = new ConcurrentDictionary<int, string>();
+
+        /// <summary>
+        /// Counts the UpdateRange calls; only the newest one shows its chart and ends the loading.
+        /// </summary>
+        private int _rangeRequest;
 
         public ChartDialogViewModel(IConfigurationService configurationService, IRoomService roomService, ISensorService sensorService)
 		{
@@ -145,9 +151,10 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 		public void UpdateRange(int days)
         {
             IsLoading = true;
+            var request = System.Threading.Interlocked.Increment(ref _rangeRequest);
 
 			// This call is not awaited, so a second call can run while the first is still going.
-			// The task that finishes last sets HtmlChart.
+			// Only the newest call sets HtmlChart and ends the loading state.
 			Task.Run(async () =>
 			{
 				TimeSpan chartCreationTime = TimeSpan.Zero;
@@ -173,7 +180,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                     stopwatch.Stop();
                 }
 
-                HtmlChart = html;
+                if (request == _rangeRequest)
+                    HtmlChart = html;
 
                 // The loading state is kept for a while after HtmlChart is set. On Android the
                 // wait grows with the range: 250 ms under 7 days, 750 ms under 14 days, and 1250
@@ -191,7 +199,13 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                 {
                     await Task.Delay(chartCreationTime + TimeSpan.FromMilliseconds(250));
                 }
-            }).ContinueWith((task) => { IsLoading = false; });
+            }).ContinueWith((task) =>
+            {
+                if (task.IsFaulted)
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(task.Exception);
+                if (request == _rangeRequest)
+                    IsLoading = false;
+            });
 		}
 
         /// <summary>
@@ -218,8 +232,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 
                     var averageTemperatureList = await _roomService.GetAverageTemperatureListAsync();
 					// TakeLast keeps the newest samples, so the list is assumed to be in time
-					// order. A shorter list is kept whole.
-					averageTemperatureList = averageTemperatureList.TakeLast(days * samplesPerDay).ToList();
+					// order. A shorter list is kept whole; no list (no logs yet) draws an empty chart.
+					averageTemperatureList = (averageTemperatureList ?? new List<Tuple<DateTime, double>>()).TakeLast(days * samplesPerDay).ToList();
 
                     var averageTemperatureListXAxisScaleMinMax = GetXAxisMinMax(averageTemperatureList, days);
                     var averageTemperatureListYAxisScaleMinMax = GetYAxisMinMax(averageTemperatureList, _configurationService.RoomTemperatureLimitMinRangeStart, _configurationService.RoomTemperatureLimitMaxRangeEnd, 2, _roomModel.TemperatureLimitMin, _roomModel.TemperatureLimitMax);
@@ -347,11 +361,11 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
         /// <summary>
         /// X axis ends at the top of the hour after the newest sample and starts exactly `days`
         /// earlier. Example: newest sample 14:37 with days = 7 gives 15:00 today back to 15:00
-        /// seven days ago. The list must be non-empty, since Last() throws on an empty list.
+        /// seven days ago. An empty list ends the axis at the hour after now.
         /// </summary>
         private Tuple<DateTime, DateTime> GetXAxisMinMax(IList<Tuple<DateTime, double>> data, int days)
         {
-            DateTime firstLogDate = data.Last().Item1;
+            DateTime firstLogDate = data.LastOrDefault()?.Item1 ?? DateTime.Now;
             DateTime xAxixScaleMaxDate = new DateTime(firstLogDate.Year, firstLogDate.Month, firstLogDate.Day, firstLogDate.Hour, 0, 0, firstLogDate.Kind) + TimeSpan.FromHours(1);
             DateTime xAxixScaleMinDate = xAxixScaleMaxDate - TimeSpan.FromDays(days);
             return new Tuple<DateTime, DateTime>(xAxixScaleMinDate, xAxixScaleMaxDate);
@@ -359,12 +373,12 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 
         /// <summary>
         /// Rounds the data range outward to multiples of `offset`, clamps it to the configured
-        /// absolute range, then widens it so the warning limits stay visible. Min() and Max() throw
-        /// on an empty list.
+        /// absolute range, then widens it so the warning limits stay visible. An empty list counts
+        /// as 0.
         /// </summary>
         private Tuple<double, double> GetYAxisMinMax(IList<Tuple<DateTime, double>> data, double absoluteMin, double absoluteMax, int offset, double? warningMin, double? warningMax)
         {
-            var temperatureMin = data.Select(x => x.Item2).Min();
+            var temperatureMin = data.Select(x => x.Item2).DefaultIfEmpty().Min();
             // The int cast truncates toward zero, so this is floor only for non-negative values.
             // Example: 21.3 with offset 2 gives 20 - 2 = 18, while -1.5 gives 0 - 2 = -2.
             double yAxisScaleMin = (int) (temperatureMin / offset) * offset - offset;
@@ -379,7 +393,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                 yAxisScaleMin = Math.Min(yAxisScaleMin, ((int)warningMin.Value / offset) * offset - offset);
             }
 
-            var temperatureMax = data.Select(x => x.Item2).Max();
+            var temperatureMax = data.Select(x => x.Item2).DefaultIfEmpty().Max();
             // Example: 24.9 with offset 2 gives 24 + 2 = 26, so the top sample always has headroom
             // below the axis maximum.
             double yAxisScaleMax = (int) (temperatureMax / offset) * offset + offset;

@@ -579,7 +579,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                         VelocityPerDayChart = MicroChartBuilder.BuildPreview(averageVelocityPerDayList, scaleMin, scaleMax, null, _roomModel.TemperatureVelocityPerDayLimit);
                     }
 
-                }, _chartCancellationTokenSource.Token);
+                }, _chartCancellationTokenSource.Token).ContinueWith(task => Crashes.TrackError(task.Exception), TaskContinuationOptions.OnlyOnFaulted);
             }
         }
 
@@ -637,9 +637,10 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 
                 stopwatch.Stop();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 stopwatch.Stop();
+                Crashes.TrackError(ex);
             }
             finally
             {
@@ -649,8 +650,10 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
 
         /// <summary>
         /// Recomputes the live average, the largest gradient and the room status from the current
-        /// sensor values.
+        /// sensor values. Sensor samples and timer ticks arrive on different pool threads, so one
+        /// update runs at a time.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void Update()
         {
             var sensors = this._roomModel.Sensors;

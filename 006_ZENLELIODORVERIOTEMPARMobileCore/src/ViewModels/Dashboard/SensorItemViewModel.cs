@@ -71,7 +71,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
             if (sensorModel != null)
             {
                 // This runs before ConnectAsync loads the room. CurrentTemperature reads
-                // _roomModel, so a null roomModel combined with fresh initial values throws here.
+                // _roomModel; without a room there are no limits, and the status is Attention.
                 Update(sensorModel.Values);
             }
         }
@@ -206,7 +206,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                 // Status is recomputed on every temperature set. The range is inclusive at both
                 // ends, so a value exactly on a limit stays Ok. Humidity does not affect
                 // Status.
-                if( (_roomModel.TemperatureLimitMin <= _currentTemperature) && (_currentTemperature <= _roomModel.TemperatureLimitMax))
+                if( (_roomModel?.TemperatureLimitMin <= _currentTemperature) && (_currentTemperature <= _roomModel?.TemperatureLimitMax))
                 {
                     Status = RoomStatus.Ok;
                 }
@@ -489,9 +489,9 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                             scaleMin -= (delta * 0.1);
                             scaleMax += (delta * 0.1);
 
-                            // The room limits are passed as the warning range. A null _roomModel
-                            // throws here.
-                            var preview = MicroChartBuilder.BuildPreview(temperatureLogs, scaleMin, scaleMax, _roomModel.TemperatureLimitMin, _roomModel.TemperatureLimitMax);
+                            // The room limits are passed as the warning range; without a room
+                            // there is none.
+                            var preview = MicroChartBuilder.BuildPreview(temperatureLogs, scaleMin, scaleMax, _roomModel?.TemperatureLimitMin, _roomModel?.TemperatureLimitMax);
 
                             TemperatureChart = preview;
                         }
@@ -510,7 +510,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Dashboard
                             scaleMin -= (delta * 0.1);
                             scaleMax += (delta * 0.1);
 
-                            var preview = MicroChartBuilder.BuildPreview(humidityLogs, scaleMin, scaleMax, _roomModel.HumidityLimitMin, _roomModel.HumidityLimitMax);
+                            var preview = MicroChartBuilder.BuildPreview(humidityLogs, scaleMin, scaleMax, _roomModel?.HumidityLimitMin, _roomModel?.HumidityLimitMax);
 
                             HumidityChart = preview;
                         }

@@ -80,6 +80,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room
         {
             if (IsEditMode.HasValue && IsEditMode.Value)
             {
+                var saved = false;
                 try
                 {
                     // The form's values are written straight into the room model passed in Args,
@@ -106,16 +107,23 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Room
                         _roomModel.TemperatureVelocityPerDayLimit = SummaryViewModel.TemperatureVelocityPerDayLimit.Value;
                     }
                     
-                    // Any exception from the copy or the save is swallowed, and the screen goes
-                    // back to summary mode either way.
-                    await _roomService.SaveRoomAsync(_roomModel);
+                    // The screen goes back to summary mode only when the room was saved; else it
+                    // stays in edit mode and says so.
+                    saved = await _roomService.SaveRoomAsync(_roomModel);
                 }
                 catch (Exception)
                 {
                     
                 }
 
-                IsEditMode = false;
+                if (saved)
+                {
+                    IsEditMode = false;
+                }
+                else
+                {
+                    Acr.UserDialogs.UserDialogs.Instance.Alert("Failed to save to database");
+                }
             }
             else
             {

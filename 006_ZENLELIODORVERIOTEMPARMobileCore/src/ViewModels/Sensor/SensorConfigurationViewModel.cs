@@ -128,15 +128,15 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor
                     {
                         try
                         {
-                            // Any exception from saving is swallowed, and the view still switches
-                            // to the summary afterwards.
+                            // Only a successful save switches to the summary; a failed one keeps
+                            // the edit view and says so.
                             SummaryViewModel?.Save();
+                            IsEditMode = false;
                         }
                         catch (Exception)
                         {
+                            UserDialogs.Instance.Alert("Failed to save to database");
                         }
-
-                        IsEditMode = false;
                     }
                     else
                     {
@@ -170,11 +170,11 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor
                     RaisePropertyChanged(nameof(EditViewModel));
                     RaisePropertyChanged(nameof(SummaryViewModel));
 
-                    // The mode is set only after the summary is initialized, because the setter
-                    // calls UpdateSummary when it is false.
-                    IsEditMode = args.IsEditMode;
-
                     Title = LocTitle;
+
+                    // The mode is set only after the summary is initialized, because the setter
+                    // calls UpdateSummary when it is false; it then shows the sensor's name as title.
+                    IsEditMode = args.IsEditMode;
                 }
             }
         }

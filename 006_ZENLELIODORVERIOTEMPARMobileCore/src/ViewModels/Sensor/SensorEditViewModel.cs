@@ -238,7 +238,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Sensor
                 _sensorService.Update(SensorModel);
 
                 // Save sensor data to other sensor module
-                foreach (var sensor in OtherSensors)
+                foreach (var sensor in OtherSensors ?? new List<SensorModel>())
                 {
                     _sensorService.Update(sensor);
                 }

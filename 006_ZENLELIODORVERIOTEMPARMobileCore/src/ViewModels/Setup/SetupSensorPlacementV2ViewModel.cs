@@ -36,7 +36,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup
             // or more start from the corners.
             this._defaultSensorPositions[1] = new[] {4};
             this._defaultSensorPositions[2] = new[] {4, 6};
-            this._defaultSensorPositions[3] = new[] {4, 6, 8};
+            this._defaultSensorPositions[3] = new[] {4, 6, 5};
 
             this._defaultSensorPositions[4] = new[] {1, 3, 7, 9};
             this._defaultSensorPositions[5] = new[] {1, 3, 5, 7, 9};

@@ -36,6 +36,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup
         private RoomModel _roomModel;
         private bool _scanInProgress;
         private IDisposable _scanSubscription;
+        private Task _scanTask;
         private List<SelectableSensorItem> _selectableSensors;
         private ObservableRangeCollection<object> _selectedSensors;
         private bool _sensorListInitialized;
@@ -179,13 +180,11 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup
 
                     // Waiting a few seconds to help sensors "wakeup".
                     await Task.Delay(TimeSpan.FromSeconds(5));
-
-                    // HideLoading is not in the finally block, so if StartAsync throws, the
-                    // loading dialog stays up while the flag is still reset.
-                    UserDialogs.Instance.HideLoading();
                 }
                 finally
                 {
+                    // Hidden here too when StartAsync throws.
+                    UserDialogs.Instance.HideLoading();
                     _scanInProgress = false;
                 }
             }
@@ -231,11 +230,17 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup
                     }
                 }
 
-                // Attaching a bluetooth scanning to get sensors ASAP.
-                _scanSubscription = ScanAsync()
+                _scanTask = ScanAsync();
+            }
+
+            // Attaching a bluetooth scanning to get sensors ASAP, also to a scan that still runs
+            // from before the step was left. A failed scan lists what is known, with the rescan.
+            if (!_sensorListInitialized && _scanSubscription == null && _scanTask != null)
+            {
+                _scanSubscription = _scanTask
                     .ToObservable()
                     .ObserveOn(SynchronizationContext.Current)
-                    .Subscribe(unit => { UpdateSensorListing(refresh: false); });
+                    .Subscribe(unit => { UpdateSensorListing(refresh: false); }, ex => { UpdateSensorListing(refresh: false); });
             }
         }
 

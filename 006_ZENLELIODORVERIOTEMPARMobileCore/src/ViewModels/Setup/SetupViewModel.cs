@@ -68,6 +68,8 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Setup
                 RaisePropertyChanged("CurrentPage");
                 RaisePropertyChanged("TitleWithPageCounter");
                 RaisePropertyChanged("CanNavigateBack");
+                // The step asks this controller, so it is told once the controller points at it.
+                _currentPage?.RaisePropertyChanged("CanNavigateBack");
             }
         }
         #endregion

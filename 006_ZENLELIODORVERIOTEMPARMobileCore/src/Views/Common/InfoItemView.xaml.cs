@@ -37,7 +37,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Common
             // The surface may keep earlier pixels, so it is cleared before each redraw.
             canvas.Clear();
 
-            var path = new SKPath();
+            using var path = new SKPath();
             // The stroke is centred on the bottom edge, so only its upper 2 px fall inside the
             // surface.
             path.MoveTo(0, info.Height);

@@ -37,7 +37,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Common
             // Clearing stops old pixels from staying visible after a resize.
             canvas.Clear();
 
-            var path = new SKPath();
+            using var path = new SKPath();
             // Half of the 4 px stroke lies below the surface and is cut off, which leaves a 2 px
             // line.
             path.MoveTo(0, info.Height);

@@ -23,12 +23,13 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Dashboard
         {
             base.OnBindingContextChanged();
 
+            // A recycled cell gets new binding contexts, so the old subscription is dropped
+            // first to stop earlier view models resizing this cell.
+            _disposable?.Dispose();
+            _disposable = null;
+
             if (BindingContext is SensorItemViewModel vm)
             {
-                // A recycled cell gets new binding contexts, so the old subscription is dropped
-                // first to stop earlier view models resizing this cell.
-                _disposable?.Dispose();
-                _disposable = null;
 
                 // Resize the hosting ViewCell only when ShowSensorHelp changes, because the help
                 // link toggles visibility and a list cell keeps its old height otherwise.

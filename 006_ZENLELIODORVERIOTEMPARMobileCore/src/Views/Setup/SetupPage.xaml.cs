@@ -33,11 +33,13 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Setup
             {
                 var visibleView = carouselView.VisibleViews;
                 var count = visibleView.Count;
-                // Only a two-view snapshot is handled: index 0 is taken as the page being left and
-                // index 1 as the page arriving. Any other count skips both notifications.
+                // Only a two-view snapshot is handled. The views stand in their carousel order, so
+                // moving back the page being left is index 1 and the page arriving index 0. Any
+                // other count skips both notifications.
                 if (2 == count)
                 {
-                    var deselectedView = visibleView[0];
+                    var back = e.CurrentPosition < e.PreviousPosition;
+                    var deselectedView = visibleView[back ? 1 : 0];
                     if (deselectedView is IPageSelectionAware deselectedPage)
                     {
                         // Awaited before the selected page is notified, so the old step finishes
@@ -45,7 +47,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Setup
                         await deselectedPage.OnPageDeselectedAsync();
                     }
 
-                    var selectedView = visibleView[1];
+                    var selectedView = visibleView[back ? 0 : 1];
                     if (selectedView is IPageSelectionAware selectedPage)
                     {
                         await selectedPage.OnPageSelectedAsync();

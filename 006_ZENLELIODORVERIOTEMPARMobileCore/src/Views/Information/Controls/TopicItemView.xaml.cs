@@ -10,7 +10,7 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Information.Controls
         public static readonly BindableProperty TextProperty = BindableProperty.Create(
             propertyName: nameof(Text),
             returnType: typeof(string),
-            declaringType: typeof(Label),
+            declaringType: typeof(TopicItemView),
             defaultValue: string.Empty,
             propertyChanged: TextPropertyChanged);
 
