@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using Microsoft.Identity.Client;
 using Xamarin.Essentials;
 using Xunit;
+using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Service.Auth;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.ViewModels.Login;
 using ZENLELIO.DORVERIO.TEMPAR.Mobile.Host;
@@ -29,6 +32,13 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
 
             await session.WaitForScreenAsync("SetupPage", "Setup (1/6)");
             Assert.Equal("alice", session.Database.ReadUser().Id);
+
+            // The phone's public client sends no secret with its sign-in request.
+            var client = (IPublicClientApplication)typeof(AuthServiceBase)
+                .GetField("PublicClientApplication", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(session.Get<IAuthService>());
+            Assert.Equal("query", client.AppConfig.ExtraQueryParameters["response_mode"]);
+            Assert.DoesNotContain("client_secret", client.AppConfig.ExtraQueryParameters.Keys);
         }
 
         [Fact]

@@ -112,6 +112,11 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.Tests
             await session.WaitForScreenAsync("SetupPage", "Setup (1/3)", "label: 2 sensors found");
             await session.TapAsync("S2");
             await session.TapAsync("Next");
+            await session.WaitForScreenAsync("SetupPage", "Setup (2/3)", "label: Back");
+            // Back on the first step shows no Back.
+            await session.TapAsync("Back");
+            Assert.DoesNotContain("label: Back", await session.WaitForScreenAsync("SetupPage", "Setup (1/3)", "label: S2 (selected)"));
+            await session.TapAsync("Next");
             await session.WaitForScreenAsync("SetupPage", "Setup (2/3)");
             await session.TapAsync("Next");
             await session.WaitForScreenAsync("SetupPage", "Setup (3/3)");
