@@ -30,7 +30,6 @@ namespace ZENLELIO.DORVERIO.TEMPAR.Mobile.Core.UI.Views.Dashboard
 
             if (BindingContext is SensorItemViewModel vm)
             {
-
                 // Resize the hosting ViewCell only when ShowSensorHelp changes, because the help
                 // link toggles visibility and a list cell keeps its old height otherwise.
                 // Callbacks are posted to the UI context captured here.
